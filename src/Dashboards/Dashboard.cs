@@ -1,6 +1,5 @@
 using Grasshopper.Kernel;
 using Zalbedex.Helpers.Basic;
-using Zalbedex.Helpers.Oino;
 using Rhino;
 using System;
 using System.Drawing;

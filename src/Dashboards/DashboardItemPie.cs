@@ -1,6 +1,5 @@
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Types;
-using Zalbedex.Attributes;
 using Zalbedex.Extensions;
 using Rhino;
 using Rhino.Display;

@@ -7,7 +7,6 @@ using Zalbedex.Abstract;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zalbedex.Lib;
 using Forms = System.Windows.Forms;
 using Grasshopper.Kernel.Types;
 using System.Drawing;
@@ -16,11 +15,8 @@ using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Geometry;
-using PerCellNotSelected = Zalbedex.Dashboards.GH_TablePerCell.PerCellNotSelected;
 using Rhino.Commands;
 using Zalbedex.Helpers;
-using System.Windows.Media.TextFormatting;
-using Zalbedex.Dashboards.Views;
 
 namespace Zalbedex.Dashboards
 {

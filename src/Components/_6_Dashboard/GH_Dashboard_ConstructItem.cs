@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper_LINK;
 using Zalbedex.Dashboards;
 using Zalbedex.Helpers.Basic;
 using Zalbedex.Resources;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Grasshopper.Kernel;
-using Grasshopper_LINK;
 using Zalbedex.Dashboards;
 using Zalbedex.Resources;
 

@@ -2,7 +2,6 @@ using Grasshopper.Kernel;
 using Zalbedex.Dashboards;
 using Zalbedex.Resources;
 using System;
-using static Grasshopper_ZalbedexTemplate;
 
 namespace Zalbedex.Components._6_Dashboard
 {

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static Grasshopper_ZalbedexTemplate;
 
 namespace Zalbedex.Components._6_Dashboard
 {

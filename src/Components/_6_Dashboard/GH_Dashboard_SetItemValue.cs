@@ -3,7 +3,6 @@ using Zalbedex.Dashboards;
 using Zalbedex.Resources;
 using System;
 using System.Drawing;
-using static Grasshopper_ZalbedexTemplate;
 
 namespace Zalbedex.Components._6_Dashboard
 {

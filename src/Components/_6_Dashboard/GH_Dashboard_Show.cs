@@ -5,7 +5,6 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Undo;
 using Zalbedex;
 using Zalbedex.Dashboards;
-using Zalbedex.Helpers.GrasshopperHelper.ContextMenuHelper;
 using Zalbedex.Resources;
 using Rhino.Display;
 using System;
