@@ -48,10 +48,10 @@ namespace Zalbedex.Dashboards
             bool? showTargets,
             double? backgroundOpacity,
             double? extraPaddingAfterNested,
-            string fontBar,
-            string fontDescription,
-            bool? showPins,
-            Color? backgroundColorOverride)
+            string fontBar = null,
+            string fontDescription = null,
+            bool? showPins = null,
+            Color? backgroundColorOverride = null)
         {
             // An empty name becomes null so the default "" stays.
             name = string.IsNullOrEmpty(name) ? null : name;
@@ -131,6 +131,14 @@ namespace Zalbedex.Dashboards
         public override string ToString()
         {
             return $"DashboardTarget: {Name}, {ValueFormatted} {Units}";
+        }
+
+        /// <summary>
+        /// Parameterless constructor so JSON deserialisation can build the object and then set
+        /// properties.
+        /// </summary>
+        public DashboardTarget()
+        {
         }
 
         public DashboardTarget(double value)

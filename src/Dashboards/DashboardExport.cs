@@ -30,7 +30,7 @@ namespace Zalbedex.Dashboards
             foreach (var dbi in dashboardItems)
             {
                 data.Add(dbi);
-                data = data.SelectManyRecursive(dbi => dbi.Children).ToList();
+                data.AddRange(new[] { dbi }.SelectManyRecursive(dbi => dbi.Children));
             }
 
             var header = new StringBuilder();

@@ -9,6 +9,7 @@ using GH_IO.Serialization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Zalbedex.Extensions;
+using Zalbedex.Helpers;
 using Zalbedex.Helpers.Basic;
 using Zalbedex.Helpers.GrasshopperHelper;
 using Rhino;
@@ -102,6 +103,72 @@ namespace Zalbedex.Dashboards
     public DashboardItem()
     {
       RightClickMenuItems = new Dictionary<string, RightClickEventHandler>();
+    }
+
+    /// <summary>
+    /// isVisible, positionOnPanorama and showOnRegularTarget are accepted for the callers and not
+    /// stored. Null rightClickEvents or highlightMesh keep the empty dictionary and list. A
+    /// subTransparency is baked into the vertex colours of the given meshes, as FromAnother does.
+    /// </summary>
+    public DashboardItem(string name, string description, double minValue, double maxValue, double value,
+      bool isVisible, Color barColor, Color textColor, int decimals, string units, Point3d? positionOnPanorama,
+      DashboardItem parent, bool showOnRegularTarget, Dictionary<string, RightClickEventHandler> rightClickEvents,
+      double? subTransparency, List<IGH_GeometricGoo> highlightMesh)
+      : this()
+    {
+      Name = name;
+      Description = description;
+      MinValue = minValue;
+      MaxValue = maxValue;
+      Value = value;
+      Color = barColor;
+      TextColor = textColor;
+      Digits = decimals;
+      Units = units;
+      Parent = parent;
+      RightClickMenuItems = rightClickEvents ?? RightClickMenuItems;
+      AssociatedGeometry = highlightMesh ?? AssociatedGeometry;
+      MeshTransparencyOverride = subTransparency;
+      if (subTransparency.HasValue)
+      {
+        foreach (var mesh in AssociatedGeometry.OfType<GH_Mesh>())
+        {
+          mesh.Value = ChangeMeshTransparency(mesh.Value, subTransparency.Value);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Takes the values as FromAnother does, with this class's defaults in place of an inherited
+    /// item: with CapMinMax the range widens to include Value, and a given parent adopts the item.
+    /// </summary>
+    public DashboardItem(string name, string description, double minValue, double maxValue, double value,
+      bool showChildren = true, Color? color = null, Color? textColor = null, int? priority = null,
+      string units = "", int? digits = null, DashboardItem parent = null)
+      : this()
+    {
+      Name = name;
+      Description = description;
+      Value = value;
+      MinValue = minValue;
+      MaxValue = maxValue;
+      if (CapMinMax)
+      {
+        MinValue = Value < MinValue ? Value : MinValue;
+        MaxValue = Value > MaxValue ? Value : MaxValue;
+      }
+      Color = color ?? Color;
+      TextColor = textColor ?? TextColor;
+      Priority = priority ?? Priority;
+      ShowChildren = showChildren;
+      Units = string.IsNullOrEmpty(units) ? Units : units;
+      Digits = digits ?? Digits;
+      Parent = parent;
+      if (parent != null)
+      {
+        parent.Children.Add(this);
+        NestedDepth = parent.NestedDepth + 1;
+      }
     }
 
     private Dashboard ownerDashboard;
@@ -307,7 +374,7 @@ namespace Zalbedex.Dashboards
 
         if (Children.Count > 0)
         {
-          anchor.Y += dashboard._padding * dashboard.ExtraPaddingAfterNested;
+          anchor.Y -= dashboard._padding * dashboard.ExtraPaddingAfterNested;
         }
       }
     }

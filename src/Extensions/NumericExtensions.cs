@@ -72,7 +72,7 @@ namespace Zalbedex.Extensions
                     case UnitSystem.Centimeters:
                         return 100;
                     case UnitSystem.Feet:
-                        return 0.3048;
+                        return 1 / 0.3048;
                     default:
                         throw new System.Exception("unknown units");
                 }

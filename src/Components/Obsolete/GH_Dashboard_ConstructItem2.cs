@@ -227,7 +227,7 @@ namespace Zalbedex.Components.Obsolete
             if (inheritedItem != null)
             {
                 dbItem = DashboardItem.FromAnother(
-                           dbItem,
+                           inheritedItem,
                            name,
                            description,
                            minValue,

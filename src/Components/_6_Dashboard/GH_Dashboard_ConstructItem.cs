@@ -258,7 +258,7 @@ namespace Zalbedex.Components._6_Dashboard
             if (inherit != null)
             {
                 item = DashboardItem.FromAnother(
-                    item,
+                    inherit,
                     name, description, minValue, maxValue, value,
                     null, color, textColor, 0, null, meshes,
                     null, true, meshTransparency,

@@ -386,7 +386,7 @@ namespace Zalbedex.Components._6_Dashboard
         /// </summary>
         public void OnOverlayChange(int index)
         {
-
+            DrawChannel = (Dashboard.DrawChannel)index;
             if (index == 0)
             {
                 if (dashboard.UseOverlayChannel != null)

@@ -1,0 +1,13 @@
+// Stand-in of the host (Rhino), not the host: model length units.
+namespace Rhino
+{
+    public enum UnitSystem
+    {
+        None,
+        Millimeters,
+        Centimeters,
+        Meters,
+        Feet,
+        Inches
+    }
+}
