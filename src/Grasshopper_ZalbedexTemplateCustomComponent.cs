@@ -3,6 +3,7 @@ using GH_IO.Serialization;
 using GH_IO.Types;
 using System;
 using System.Collections.Generic;
+using Zalbedex.GHCustomControl.Controls;
 
 namespace Zalbedex
 {
@@ -49,6 +50,13 @@ namespace Zalbedex
             GH_IWriter chunk = writer.CreateChunk(ControlsChunk);
             foreach (GHParameter parameter in Parameters(CustomControls))
             {
+                // A DropDown stores its selected index, which restores both the shown item and
+                // the value.
+                if (parameter is DropDown dropDown)
+                {
+                    chunk.SetInt32(parameter.Name, dropDown.SelectedItem);
+                    continue;
+                }
                 switch (parameter.DataType)
                 {
                     case GH_Types.gh_double:
@@ -79,6 +87,12 @@ namespace Zalbedex
             {
                 foreach (GHParameter parameter in Parameters(CustomControls))
                 {
+                    if (parameter is DropDown dropDown)
+                    {
+                        int index = 0;
+                        if (chunk.TryGetInt32(parameter.Name, ref index)) dropDown.SelectedItem = index;
+                        continue;
+                    }
                     switch (parameter.DataType)
                     {
                         case GH_Types.gh_double:

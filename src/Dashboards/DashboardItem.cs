@@ -34,6 +34,7 @@ namespace Zalbedex.Dashboards
     public bool ShowValueInName { get; set; }
     public double MinValue { get; set; }
     public double MaxValue { get; set; }
+    [JsonConverter(typeof(ColorJsonConverter))]
     public Color Color { get; set; }
     public DashboardProperties DefaultProperties { get; set; }
     [JsonIgnore]
@@ -1091,7 +1092,7 @@ namespace Zalbedex.Dashboards
 
     public void ExpandChildrenOfSiblings()
     {
-      Parent?.Children?.ForEach(c => c.ExpandChildren());
+      GetSiblings(true).ForEach(c => c.ExpandChildren());
     }
 
     #endregion
@@ -1294,5 +1295,26 @@ namespace Zalbedex.Dashboards
     }
 
     #endregion
+
+    /// <summary>
+    /// Writes a colour as System.Text.Json does by default (an object with R, G, B, A, ...) and
+    /// reads it back from A, R, G and B, which the default cannot, since Color has no setters.
+    /// </summary>
+    private class ColorJsonConverter : JsonConverter<Color>
+    {
+      public override Color Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+      {
+        using (var document = JsonDocument.ParseValue(ref reader))
+        {
+          var c = document.RootElement;
+          return Color.FromArgb(c.GetProperty("A").GetInt32(), c.GetProperty("R").GetInt32(), c.GetProperty("G").GetInt32(), c.GetProperty("B").GetInt32());
+        }
+      }
+
+      public override void Write(Utf8JsonWriter writer, Color value, JsonSerializerOptions options)
+      {
+        JsonSerializer.Serialize(writer, value, options);
+      }
+    }
   }
 }

@@ -215,7 +215,7 @@ namespace Zalbedex.Dashboards
 
                 textPoints[i].Transform(Transform.Scale(Point3d.Origin, ScaleDown * dashboard.Scale));
                 textPoints[i].Transform(Transform.ChangeBasis(plane, Plane.WorldXY));
-                Point2d tP = new Point2d(textPoints[i].X + v.X, textPoints[i].Y + v.Y);
+                Point2d tP = new Point2d(textPoints[i].X + v.X, v.Y - textPoints[i].Y);
                 translatedPoints.Add(tP);
             }
 

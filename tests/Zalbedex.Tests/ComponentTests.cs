@@ -341,6 +341,7 @@ namespace Zalbedex.Tests
             Assert.Equal(JsonValueKind.Object, root.ValueKind); // one item: a bare object
             Assert.Equal(("House", 20.0, "Room", 8.0), (root.GetProperty("Name").GetString(), root.GetProperty("Value").GetDouble(),
                 root.GetProperty("Children")[0].GetProperty("Name").GetString(), root.GetProperty("Targets")[0].GetProperty("Value").GetDouble()));
+            Assert.Equal(255, root.GetProperty("Color").GetProperty("A").GetInt32()); // a colour stays an object with its channels
 
             SaveFileDialog.Answer = _ => csv;
             ClickMenu(c, "Export Data...");
@@ -411,7 +412,7 @@ namespace Zalbedex.Tests
         public void InternalisedItemsAreWrittenAndReadBackWithChildrenAndTargets()
         {
             var root = new DashboardItem { Name = "Root", Description = "All", Color = Color.Olive };
-            root.Children.Add(new DashboardItem { Name = "Kid", Value = 4, Targets = new List<DashboardTarget> { new DashboardTarget("T", 9) } });
+            root.Children.Add(new DashboardItem { Name = "Kid", Value = 4, Color = Color.Teal, Targets = new List<DashboardTarget> { new DashboardTarget("T", 9) } });
             var param = new GH_DashboardItemParam();
             param.SetPersistentData(root, new DashboardItem { Name = "Second" });
             var chunk = new GH_MemoryChunk();
@@ -425,7 +426,7 @@ namespace Zalbedex.Tests
             Assert.Equal(("All", Color.Olive.ToArgb()), (items[0].Description, items[0].Color.ToArgb()));
             var kid = Assert.Single(items[0].Children);
             var target = Assert.Single(kid.Targets);
-            Assert.Equal(("Kid", 4.0, "T", 9.0), (kid.Name, kid.Value, target.Name, target.Value));
+            Assert.Equal(("Kid", 4.0, Color.Teal.ToArgb(), "T", 9.0), (kid.Name, kid.Value, kid.Color.ToArgb(), target.Name, target.Value));
         }
 
         [Fact]
@@ -443,15 +444,23 @@ namespace Zalbedex.Tests
         [Fact]
         public void ObsoleteComponentsSolveLikeTheirCurrentCounterparts()
         {
-            string ItemOf(GH_Component c)
+            string ItemOf(GH_Component c) // inheriting an item whose units, geometry and targets its own inputs overrule
             {
+                var inherited = Item("Solar", 1);
+                Set(inherited, "_units", "kWh"); Set(inherited, "_Associated Geo", new GH_Mesh(Triangle()) { ReferenceID = Guid.NewGuid() });
+                var target = Add(new GH_Dashboard_ConstructTarget());
+                Set(target, "Target", 9.0);
+                Wire(inherited, c, "_Inherit Item"); Wire(target, c, "_Targets");
+                var geo = Guid.NewGuid();
                 Set(c, "Name", "A"); Set(c, "Value", 5.0); Set(c, "_units", "m"); Set(c, "_Description", "d");
+                Set(c, "_Associated Geo", new GH_Mesh(Triangle()) { ReferenceID = geo });
                 Solve();
                 var i = Assert.Single(Out<DashboardItem>(c));
-                return $"{i.Name} {i.Description} {i.ValueFormatted} {i.Units} {i.MaxValue} | {c.Message}";
+                Assert.Equal(new[] { geo }, i.RhinoGuids);
+                return $"{i.Name} {i.Description} {i.ValueFormatted} {i.Units} {i.MaxValue} {Assert.Single(i.Targets).Value} | {c.Message}";
             }
             var item = ItemOf(Add(new GH_Dashboard_ConstructItem()));
-            Assert.Equal("A d 5.0 m 100 | A: 5.0 m", item);
+            Assert.Equal("A d 5.0 m 100 9 | A: 5.0 m", item);
             Assert.Equal(item, ItemOf(Add(new GH_Dashboard_ConstructItem_OBSOLETE())));
             Assert.Equal(item, ItemOf(Add(new GH_Dashboard_ConstructItem2())));
 

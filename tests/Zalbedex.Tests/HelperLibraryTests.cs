@@ -64,6 +64,7 @@ namespace Zalbedex.Tests
             canvas.Refresh();
             var drop = c.Drop;
             Assert.Equal(24, drop.Bounds.Height);
+            Assert.Equal(1.0, Assert.Single(Out(c)));   // the default item's object
 
             canvas.MouseDown(Center(drop.ActiveZone), MouseButtons.Left);   // the selector bar opens the list
             Assert.False(drop.Closed);
@@ -90,6 +91,14 @@ namespace Zalbedex.Tests
             canvas.MouseDown(new PointF(drop.Bounds.X + 1, drop.Bounds.Y - 5), MouseButtons.Left);   // on the component, off the list
             Assert.True(drop.Closed);
             Assert.Equal(2, drop.SelectedItem);
+
+            var chunk = new GH_IO.Serialization.GH_MemoryChunk();
+            c.Write(chunk);
+            var read = new PickComponent();
+            read.Read(chunk);
+            Add(read);
+            Solve();
+            Assert.Equal((2, "High"), (read.Drop.SelectedItem, Assert.Single(Out(read))));   // read back with its selection
         }
 
         private static PointF Center(RectangleF r) => new PointF(r.X + r.Width / 2, r.Y + r.Height / 2);

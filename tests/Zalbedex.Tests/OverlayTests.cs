@@ -391,7 +391,7 @@ namespace Zalbedex.Tests
             DashboardItem New(DashboardItem parent = null) => new DashboardItem("", "", 0, 1, 0, parent: parent);
             var (a, b) = (New(), New());
             var (a1, a2) = (New(a), New(a));
-            var a21 = New(a2);
+            var (a21, b1) = (New(a2), New(b));
             new Dashboard(null) { Items = { a, b } }.SetOwnerOnItems();
 
             Assert.Equal(new[] { b }, a.GetSiblings()); // top level: the dashboard's other items
@@ -406,6 +406,9 @@ namespace Zalbedex.Tests
             Assert.Equal(new[] { true, false, false, false }, new[] { a, a1, a2, a21 }.Select(i => i.ShowChildren));
             a1.ExpandChildrenOfSiblings(); // each sibling's children
             Assert.Equal(new[] { false, true }, new[] { a2, a21 }.Select(i => i.ShowChildren));
+            b1.ShowChildren = false;
+            a.ExpandChildrenOfSiblings(); // top level: the siblings are the dashboard's items
+            Assert.True(b1.ShowChildren);
             a.ExpandChildren();
             Assert.Equal(new[] { true, true }, new[] { a1, a2 }.Select(i => i.ShowChildren));
             a.ShowChildren = false;
@@ -437,6 +440,7 @@ namespace Zalbedex.Tests
             Assert.Subset(new HashSet<string>(Texts(p)), new HashSet<string> { "Heating", "Cooling" });
 
             var pieItem = Out<DashboardItemPie>(pie).Single();
+            Assert.True(pieItem.HitRectangles[1].Y < pieItem.HitRectangles[0].Y); // each label by its slice: Cooling's is the upper left quarter
             View.RaiseMouseMove(Inside(pieItem.HitRectangles[1]));
             Assert.Same(Out<DashboardItem>(cooling).Single(), show.dashboard.HighlightedItem);
             Assert.Same(pieItem, show.dashboard.SelectedItem);

@@ -239,15 +239,16 @@ namespace Zalbedex.Components.Obsolete
                            0,
                            null,
                            geometryGoos,
-                           null,
+                           rhinoGuids,
                            true,
                            meshTransparency,
                            null,
                            null,
                            null,
                            "",
-                           ""
+                           units
                        );
+                if (targets.Count > 0) dbItem.Targets = targets;
                 dbItem.Component = this;
                 dbItem.ShowValueInName = showValue;
             }

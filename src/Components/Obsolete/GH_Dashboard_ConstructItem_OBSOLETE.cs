@@ -176,7 +176,8 @@ namespace Zalbedex.Components.Obsolete
 			{
 				// With an inherited item, the result is rebuilt from it and the local inputs.
 				// Component is set again afterwards because the rebuilt item is a new object.
-				dashboardItem = DashboardItem.FromAnother(di, name, description, minValue, maxValue, value, null, color, textColor, 0, null, geoObjs, null, true, null, null, null, null, "", "");
+				dashboardItem = DashboardItem.FromAnother(di, name, description, minValue, maxValue, value, null, color, textColor, 0, null, geoObjs, guids, true, null, null, null, null, "", units);
+				if (targets.Count > 0) dashboardItem.Targets = targets;
 				dashboardItem.Component = this;
 			}
 

@@ -261,9 +261,10 @@ namespace Zalbedex.Components._6_Dashboard
                     inherit,
                     name, description, minValue, maxValue, value,
                     null, color, textColor, 0, null, meshes,
-                    null, true, meshTransparency,
+                    unique_guids, true, meshTransparency,
                     null, null, null,
-                    preUnits, "");
+                    preUnits, units);
+                if (targets.Count > 0) item.Targets = targets;
 
                 // These three are set again after the merge so they always come from this
                 // component.

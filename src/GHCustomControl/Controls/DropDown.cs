@@ -59,12 +59,14 @@ namespace Zalbedex.GHCustomControl.Controls
             Items = items;
             // Count caches Items.Length and must be refreshed whenever Items changes, as Add does.
             Count = Items.Length;
+            SelectedItem = defaultValue;
         }
 
         public DropDown(string name, string description, int defaultValue, params DropDownItem[] items) : base(name, description, defaultValue)
         {
             Items = items;
             Count = Items.Length;
+            SelectedItem = defaultValue;
         }
 
         /// <summary>
