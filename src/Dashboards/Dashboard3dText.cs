@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using GH_IO.Serialization;
 using Grasshopper.Kernel.Types;
 using Zalbedex.Extensions;
 using Rhino.Display;
@@ -12,7 +11,7 @@ namespace Zalbedex.Dashboards
   /// 3D text that travels on a dashboard item's geometry input. It previews through Draw and bakes
   /// as a horizontally centred text entity (DashboardItem.BakeRhinoGeometries).
   /// </summary>
-  public class Dashboard3dText : IGH_GeometricGoo
+  public class Dashboard3dText : GH_GeometricGoo<Text3d>
   {
     /// <summary>
     /// Height used when the size input is unconnected (-1) or not positive: 1 m in model units.
@@ -22,13 +21,12 @@ namespace Zalbedex.Dashboards
     private readonly Color color;
 
     public string Text => Text3d.Text;
-    public Text3d Text3d { get; }
-    public Guid ReferenceID { get; set; }
+    public Text3d Text3d => Value;
 
     public Dashboard3dText(string text, Plane plane, Color color, double size)
+      : base(new Text3d(text, plane, size > 0 ? size : DefaultHeightInMeters.FromMeter()))
     {
       this.color = color;
-      Text3d = new Text3d(text, plane, size > 0 ? size : DefaultHeightInMeters.FromMeter());
     }
 
     public void Draw(DisplayPipeline dp)
@@ -40,7 +38,7 @@ namespace Zalbedex.Dashboards
     /// The text is not measured: its width is taken as 0.6 × height per character, centred on the
     /// plane origin as baked, and it rises one height above the origin.
     /// </summary>
-    public BoundingBox Boundingbox
+    public override BoundingBox Boundingbox
     {
       get
       {
@@ -59,56 +57,47 @@ namespace Zalbedex.Dashboards
       }
     }
 
-    public IGH_GeometricGoo DuplicateGeometry()
+    public override IGH_GeometricGoo DuplicateGeometry()
     {
       return new Dashboard3dText(Text, Text3d.TextPlane, color, Text3d.Height) { ReferenceID = ReferenceID };
     }
 
-    public bool IsValid => !string.IsNullOrEmpty(Text);
-    public string IsValidWhyNot => IsValid ? "" : "The text is empty";
-    public string TypeName => "Dashboard 3d Text";
-    public string TypeDescription => "3d text previewed with a dashboard item";
+    public override BoundingBox GetBoundingBox(Transform xform)
+    {
+      return Transform(xform).Boundingbox;
+    }
 
-    public IGH_Goo Duplicate()
+    /// <summary>
+    /// A copy whose text plane is moved by the transformation; the height stays as it is.
+    /// </summary>
+    public override IGH_GeometricGoo Transform(Transform xform)
+    {
+      var plane = Text3d.TextPlane;
+      plane.Transform(xform);
+      return new Dashboard3dText(Text, plane, color, Text3d.Height) { ReferenceID = ReferenceID };
+    }
+
+    /// <summary>
+    /// Text is not bent by a space morph: the copy is unchanged.
+    /// </summary>
+    public override IGH_GeometricGoo Morph(SpaceMorph xmorph)
     {
       return DuplicateGeometry();
     }
 
-    public IGH_GooProxy EmitProxy()
-    {
-      return null;
-    }
+    public override bool IsValid => !string.IsNullOrEmpty(Text);
+    public override string IsValidWhyNot => IsValid ? "" : "The text is empty";
+    public override string TypeName => "Dashboard 3d Text";
+    public override string TypeDescription => "3d text previewed with a dashboard item";
 
-    public bool CastFrom(object source)
+    public override IGH_Goo Duplicate()
     {
-      return false;
-    }
-
-    public bool CastTo<Q>(out Q target)
-    {
-      target = default;
-      return false;
-    }
-
-    public object ScriptVariable()
-    {
-      return this;
+      return DuplicateGeometry();
     }
 
     public override string ToString()
     {
       return "Dashboard 3d Text: " + Text;
-    }
-
-    // Nothing is stored: the component that makes the text builds it again on every solve.
-    public bool Write(GH_IWriter writer)
-    {
-      return true;
-    }
-
-    public bool Read(GH_IReader reader)
-    {
-      return true;
     }
   }
 }

@@ -36,13 +36,21 @@ namespace Zalbedex.Dashboards
         }
 
         /// <summary>
-        /// One single-face Brep per value, in the order of the values.
+        /// One single-face Brep per value, in the order of the values: the ruled surface between the
+        /// sector's inner and outer arcs.
         /// </summary>
         public List<Brep> GetDiagram()
         {
-            return sectors
-                .Select(s => Brep.CreateFromSurface(new RingSector(plane, outerRadius - thickness, outerRadius, s.start, s.end)))
-                .ToList();
+            return sectors.Select(s =>
+            {
+                // The arcs turn from the sector's start towards the next clockwise direction.
+                var sectorPlane = new Plane(plane.Origin,
+                    PointAtAngle(plane, 1, s.start) - plane.Origin,
+                    PointAtAngle(plane, 1, s.start + Math.PI / 2) - plane.Origin);
+                var inner = new ArcCurve(new Arc(sectorPlane, outerRadius - thickness, s.end - s.start));
+                var outer = new ArcCurve(new Arc(sectorPlane, outerRadius, s.end - s.start));
+                return Brep.CreateFromSurface(NurbsSurface.CreateRuledSurface(inner, outer));
+            }).ToList();
         }
 
         /// <summary>
@@ -59,28 +67,6 @@ namespace Zalbedex.Dashboards
         private static Point3d PointAtAngle(Plane plane, double radius, double clockwiseFromY)
         {
             return plane.PointAt(radius * Math.Sin(clockwiseFromY), radius * Math.Cos(clockwiseFromY));
-        }
-
-        /// <summary>
-        /// Part of a flat ring: u runs over the angle (clockwise from the plane's Y axis) and v over
-        /// the radius.
-        /// </summary>
-        private class RingSector : Surface
-        {
-            private readonly Plane plane;
-            private readonly Interval radii;
-            private readonly Interval angles;
-
-            public RingSector(Plane plane, double innerRadius, double outerRadius, double startAngle, double endAngle)
-            {
-                this.plane = plane;
-                radii = new Interval(innerRadius, outerRadius);
-                angles = new Interval(startAngle, endAngle);
-            }
-
-            public override Interval Domain(int direction) => direction == 0 ? angles : radii;
-
-            public override Point3d PointAt(double u, double v) => PointAtAngle(plane, v, u);
         }
     }
 }

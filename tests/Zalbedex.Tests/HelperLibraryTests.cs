@@ -48,13 +48,6 @@ namespace Zalbedex.Tests
 
         private static Point3d P(double x, double y, double z = 0) => new Point3d(x, y, z);
 
-        private static double Area(Mesh m) => Enumerable.Range(0, m.Faces.Count).Sum(i =>
-        {
-            var f = m.Faces[i];
-            Point3d a = m.Vertices[f.A], b = m.Vertices[f.B], c = m.Vertices[f.C], d = m.Vertices[f.D];
-            return MeshHelper.TriangleArea(a, b, c) + (f.IsQuad ? MeshHelper.TriangleArea(a, c, d) : 0);
-        });
-
         [Fact]
         public void DropDownLaysOutItsItemsAndSelectsTheClickedOne()
         {

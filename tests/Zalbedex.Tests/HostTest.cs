@@ -5,6 +5,8 @@ using Grasshopper;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
 using Rhino;
+using Rhino.Geometry;
+using Zalbedex.Helpers.Geometry;
 
 namespace Zalbedex.Tests
 {
@@ -45,6 +47,13 @@ namespace Zalbedex.Tests
             component.Params.Output[output].VolatileData.AllData(true).Select(g => g.ScriptVariable()).ToList();
 
         protected static List<T> Out<T>(IGH_Component component, int output = 0) => Out(component, output).Cast<T>().ToList();
+
+        protected static double Area(Mesh m) => Enumerable.Range(0, m.Faces.Count).Sum(i =>
+        {
+            var f = m.Faces[i];
+            Point3d a = m.Vertices[f.A], b = m.Vertices[f.B], c = m.Vertices[f.C], d = m.Vertices[f.D];
+            return MeshHelper.TriangleArea(a, b, c) + (f.IsQuad ? MeshHelper.TriangleArea(a, c, d) : 0);
+        });
 
         /// <summary>Clicks the entry with this text in the object's context menu, as a user does.</summary>
         protected static void ClickMenu(GH_ActiveObject obj, string text) =>

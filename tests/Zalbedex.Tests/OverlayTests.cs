@@ -436,7 +436,7 @@ namespace Zalbedex.Tests
             var slices = p.Calls.Where(c => c.Name == "DrawMeshShaded").ToList();
             Assert.Equal(new[] { Color.FromArgb(200, 0, 0).ToArgb(), Color.FromArgb(0, 0, 200).ToArgb() },
                 slices.Select(c => ((DisplayMaterial)c.Args[1]).Diffuse.ToArgb()));
-            Assert.All(slices, c => Assert.True(((Mesh)c.Args[0]).Faces.Count > 0));
+            Assert.Equal(3, Area((Mesh)slices[0].Args[0]) / Area((Mesh)slices[1].Args[0]), 1); // in proportion to 30 and 10
             Assert.Subset(new HashSet<string>(Texts(p)), new HashSet<string> { "Heating", "Cooling" });
 
             var pieItem = Out<DashboardItemPie>(pie).Single();

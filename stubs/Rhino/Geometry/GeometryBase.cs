@@ -46,16 +46,52 @@ namespace Rhino.Geometry
         public override GeometryBase Duplicate() => new PointListCurve(Points);
     }
 
+    /// <summary>A curve along an arc.</summary>
+    public class ArcCurve : Curve
+    {
+        private Arc arc;
+
+        public ArcCurve(Arc arc)
+        {
+            this.arc = arc;
+        }
+
+        /// <summary>The point at a normalised position along the arc (0 gives its start, 1 its end).</summary>
+        internal Point3d PointAtNormalized(double t) => arc.PointAt(arc.Angle * t);
+
+        public override bool IsValid => arc.Radius > 0 && arc.Angle != 0;
+
+        public override bool Transform(Transform xform)
+        {
+            Point3d origin = xform.Apply(arc.Plane.Origin);
+            Vector3d x = xform.Apply(arc.Plane.PointAt(arc.Radius, 0)) - origin;
+            Vector3d y = xform.Apply(arc.Plane.PointAt(0, arc.Radius)) - origin;
+            arc = new Arc(new Plane(origin, x, y), x.Length, arc.Angle);
+            return true;
+        }
+
+        public override BoundingBox GetBoundingBox(bool accurate) =>
+            new BoundingBox(Enumerable.Range(0, 33).Select(i => PointAtNormalized(i / 32.0)));
+    }
+
     /// <summary>
-    /// A surface evaluated over a rectangular domain. Project code may derive its own surfaces by
-    /// giving Domain and PointAt.
+    /// A surface evaluated over a rectangular domain. As in the host, only the host's own surface
+    /// types derive from it.
     /// </summary>
     public abstract class Surface : GeometryBase
     {
-        /// <summary>The parameter interval in direction 0 (u) or 1 (v).</summary>
-        public abstract Interval Domain(int direction);
+        internal Surface()
+        {
+        }
 
-        public abstract Point3d PointAt(double u, double v);
+        /// <summary>The parameter interval in direction 0 (u) or 1 (v).</summary>
+        public Interval Domain(int direction) => DomainOf(direction);
+
+        public Point3d PointAt(double u, double v) => Evaluate(u, v);
+
+        internal abstract Interval DomainOf(int direction);
+
+        internal abstract Point3d Evaluate(double u, double v);
 
         /// <summary>A surface that cannot move itself says false; a Brep then carries the transformation for it.</summary>
         public override bool Transform(Transform xform) => false;
@@ -84,9 +120,9 @@ namespace Rhino.Geometry
             this.xform = xform;
         }
 
-        public override Interval Domain(int direction) => inner.Domain(direction);
+        internal override Interval DomainOf(int direction) => inner.Domain(direction);
 
-        public override Point3d PointAt(double u, double v) => xform.Apply(inner.PointAt(u, v));
+        internal override Point3d Evaluate(double u, double v) => xform.Apply(inner.PointAt(u, v));
 
         public override bool Transform(Transform xform)
         {
@@ -115,9 +151,9 @@ namespace Rhino.Geometry
 
         public override bool IsValid => xExtents.Length != 0 && yExtents.Length != 0;
 
-        public override Interval Domain(int direction) => direction == 0 ? xExtents : yExtents;
+        internal override Interval DomainOf(int direction) => direction == 0 ? xExtents : yExtents;
 
-        public override Point3d PointAt(double u, double v) => origin + xDirection * u + yDirection * v;
+        internal override Point3d Evaluate(double u, double v) => origin + xDirection * u + yDirection * v;
 
         public override bool Transform(Transform xform)
         {
@@ -127,6 +163,34 @@ namespace Rhino.Geometry
             origin = o;
             return true;
         }
+    }
+
+    /// <summary>The stand-in's NURBS surfaces: ruled surfaces between two arcs, evaluated exactly.</summary>
+    public class NurbsSurface : Surface
+    {
+        private readonly ArcCurve curveA;
+        private readonly ArcCurve curveB;
+
+        private NurbsSurface(ArcCurve curveA, ArcCurve curveB)
+        {
+            this.curveA = curveA;
+            this.curveB = curveB;
+        }
+
+        /// <summary>
+        /// The straight lines from each point of curveA to the point at the same normalised position
+        /// on curveB: u runs along the curves, v across from A to B, both over 0 to 1. The stand-in
+        /// rules arcs only; other curves give null.
+        /// </summary>
+        public static NurbsSurface CreateRuledSurface(Curve curveA, Curve curveB) =>
+            curveA is ArcCurve a && curveB is ArcCurve b ? new NurbsSurface(a, b) : null;
+
+        public override bool IsValid => curveA.IsValid && curveB.IsValid;
+
+        internal override Interval DomainOf(int direction) => new Interval(0, 1);
+
+        internal override Point3d Evaluate(double u, double v) =>
+            new Line(curveA.PointAtNormalized(u), curveB.PointAtNormalized(u)).PointAt(v);
     }
 
     /// <summary>A face of a Brep: evaluates the Brep's surface it lies on.</summary>
@@ -141,8 +205,8 @@ namespace Rhino.Geometry
 
         public override bool IsValid => UnderlyingSurface.IsValid;
 
-        public override Interval Domain(int direction) => UnderlyingSurface.Domain(direction);
+        internal override Interval DomainOf(int direction) => UnderlyingSurface.Domain(direction);
 
-        public override Point3d PointAt(double u, double v) => UnderlyingSurface.PointAt(u, v);
+        internal override Point3d Evaluate(double u, double v) => UnderlyingSurface.PointAt(u, v);
     }
 }

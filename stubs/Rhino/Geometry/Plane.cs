@@ -38,6 +38,14 @@ namespace Rhino.Geometry
 
         public Point3d PointAt(double u, double v) => Origin + XAxis * u + YAxis * v;
 
+        /// <summary>Moves the plane's origin and axes by the transformation.</summary>
+        public bool Transform(Transform xform)
+        {
+            Point3d origin = xform.Apply(Origin);
+            this = new Plane(origin, xform.Apply(Origin + XAxis) - origin, xform.Apply(Origin + YAxis) - origin);
+            return true;
+        }
+
         public override string ToString() => $"Origin={Origin} XAxis={XAxis} YAxis={YAxis} ZAxis={ZAxis}";
     }
 
@@ -77,8 +85,20 @@ namespace Rhino.Geometry
         public Point3d PointAt(double t) => From + (To - From) * t;
     }
 
-    /// <summary>Named by src/ as a property type only.</summary>
     public struct Arc
     {
+        /// <summary>An arc of the circle of radius about the plane's origin, from its X axis turning angleRadians towards its Y axis.</summary>
+        public Arc(Plane plane, double radius, double angleRadians)
+        {
+            Plane = plane;
+            Radius = radius;
+            Angle = angleRadians;
+        }
+
+        internal Plane Plane { get; }
+        internal double Radius { get; }
+        internal double Angle { get; }
+
+        internal Point3d PointAt(double t) => Plane.PointAt(Radius * Math.Cos(t), Radius * Math.Sin(t));
     }
 }

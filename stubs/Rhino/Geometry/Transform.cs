@@ -134,4 +134,9 @@ namespace Rhino.Geometry
             return string.Join("; ", rows);
         }
     }
+
+    /// <summary>A deformation of space; named by the goo base class only.</summary>
+    public abstract class SpaceMorph
+    {
+    }
 }
