@@ -175,6 +175,11 @@ namespace Zalbedex.Tests
             show.Locked = true;
             Doc.NotifyUndoStateChanged();
             Assert.Empty(Redraw().Calls);
+
+            show.Locked = false;
+            Input(show, "Items").Sources.Clear(); // the last wire removed
+            Solve();
+            Assert.Empty(Redraw().Calls);
         }
 
         [Fact]
@@ -246,12 +251,16 @@ namespace Zalbedex.Tests
             var energy = Item("Energy", 40);
             var show = Show(energy);
             Assert.DoesNotContain(show.BuildContextMenu().Items.OfType<ToolStripItem>(), i => i.Text == "Hide all other dashboards");
-            var other = Show(energy);
+            var other = Show(Item("Other", 1));
             var locked = Show(energy);
             locked.Locked = true;
             Solve();
+            Assert.Contains("Other", Texts(Redraw()));
             ClickMenu(show, "Hide all other dashboards");
             Assert.Equal((false, true, false), (show.Hidden, other.Hidden, locked.Hidden));
+            var texts = Texts(View.LastPipeline); // the redraw the click made
+            Assert.Contains("Energy", texts);
+            Assert.DoesNotContain("Other", texts);
 
             var path = Path.Combine(Path.GetTempPath(), "overlay-show-export.json");
             Rhino.UI.SaveFileDialog.Answer = dialog => path;

@@ -15,7 +15,10 @@ namespace Grasshopper.Kernel
     internal interface IGH_ParamFlow
     {
         GH_Component OwnerComponent { get; set; }
-        /// <summary>Takes the sources' data, else the persistent data, else keeps what is there (a seed).</summary>
+        /// <summary>
+        /// Takes the sources' data, else the persistent data, else nothing on a component's input (its volatile data is
+        /// cleared first, as in Grasshopper); a loose parameter keeps what is there (a seed).
+        /// </summary>
         void CollectData();
         void ClearData();
         void AddData(object data, GH_Path path);
@@ -123,6 +126,10 @@ namespace Grasshopper.Kernel
                 m_data = new GH_Structure<T>();
                 for (int i = 0; i < own.PathCount; i++)
                     m_data.EnsurePath(own.get_Path(i)).AddRange(own.Branches[i]);
+            }
+            else if (((IGH_ParamFlow)this).OwnerComponent != null)
+            {
+                m_data = new GH_Structure<T>();
             }
             if (DataMapping == GH_DataMapping.Flatten)
             {

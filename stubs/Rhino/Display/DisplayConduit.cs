@@ -31,10 +31,14 @@ namespace Rhino.Display
         {
         }
 
-        /// <summary>Runs every enabled conduit channel by channel, in the host's order.</summary>
+        /// <summary>
+        /// Runs every enabled conduit channel by channel, in the host's order; the static DrawForeground event opens
+        /// the foreground stage, so what its handlers switch off is not drawn in the same redraw.
+        /// </summary>
         internal static void DrawChannels(DrawEventArgs e)
         {
             foreach (var conduit in EnabledConduits.ToArray()) conduit.PostDrawObjects(e);
+            e.Display.RaiseDrawForeground();
             foreach (var conduit in EnabledConduits.ToArray()) conduit.DrawForeground(e);
             foreach (var conduit in EnabledConduits.ToArray()) conduit.DrawOverlay(e);
         }

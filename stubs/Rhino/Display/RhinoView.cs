@@ -1,5 +1,5 @@
 // Stand-in of the host (Rhino), not the host: the one view. A redraw is a render pass on a new Bitmap:
-// Grasshopper previews, then the enabled conduits' channels, then the DrawForeground event.
+// Grasshopper previews, then the enabled conduits' channels, the DrawForeground event opening the foreground stage.
 using System.Drawing;
 using Rhino.UI;
 
@@ -40,7 +40,6 @@ namespace Rhino.Display
                 LastPipeline = pipeline;
                 Grasshopper.Instances.DrawPreviews(pipeline);
                 DisplayConduit.DrawChannels(new DrawEventArgs(pipeline));
-                pipeline.RaiseDrawForeground();
             }
             finally
             {
