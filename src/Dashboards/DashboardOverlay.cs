@@ -118,16 +118,14 @@ namespace Zalbedex.Dashboards
 
     /// <summary>
     /// The mouse callback and the conduit start disabled; the owning component enables them. The
-    /// component may be null, e.g. for the temporary dashboard a legend bake uses.
+    /// component may be null, e.g. for the temporary dashboard a legend bake uses. Dashboard Show
+    /// passes null for properties, which it imports on every solve.
     /// </summary>
     public Dashboard(IGH_Component component, DashboardProperties properties = null)
     {
       this.MouseCallback = new DashboardMouseCallback(this) { Component = component };
       this.conduit = new DashboardConduit(this);
-      if (properties != null)
-        this.ImportProperties(properties);
-      else
-        this.UpdateScales();
+      this.UpdateScales();
     }
 
     /// <summary>

@@ -44,9 +44,7 @@ namespace GH_IO.Serialization
         bool TryGetDouble(string itemName, ref double value);
         bool TryGetString(string itemName, ref string value);
         bool TryGetDrawingColor(string itemName, ref Color value);
-        bool GetBoolean(string itemName);
         int GetInt32(string itemName);
-        double GetDouble(string itemName);
         string GetString(string itemName);
         byte[] GetByteArray(string itemName);
         /// <summary>The child chunk of that name, or null when there is none.</summary>
@@ -88,9 +86,7 @@ namespace GH_IO.Serialization
         public bool TryGetString(string itemName, ref string value) => TryGet(itemName, ref value);
         public bool TryGetDrawingColor(string itemName, ref Color value) => TryGet(itemName, ref value);
 
-        public bool GetBoolean(string itemName) => Get<bool>(itemName);
         public int GetInt32(string itemName) => Get<int>(itemName);
-        public double GetDouble(string itemName) => Get<double>(itemName);
         public string GetString(string itemName) => Get<string>(itemName);
         public byte[] GetByteArray(string itemName) => (byte[])Get<byte[]>(itemName)?.Clone();
 

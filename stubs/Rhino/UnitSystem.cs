@@ -3,7 +3,6 @@ namespace Rhino
 {
     public enum UnitSystem
     {
-        None,
         Millimeters,
         Centimeters,
         Meters,

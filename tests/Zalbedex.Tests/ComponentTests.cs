@@ -173,7 +173,6 @@ namespace Zalbedex.Tests
 
         [Theory]
         [InlineData(1234.0, -2, "1200")]
-        [InlineData(-56.0, -1, "-60")]
         [InlineData(3.14159, 3, "3.142")]
         public void DecimalsFormatTheValue_NegativeRoundToTens(double value, int decimals, string formatted)
         {

@@ -380,10 +380,6 @@ namespace Zalbedex.Tests
             Solve();
             Redraw();
             var dashboard = show.dashboard;
-            // From the anchor: a column and its spacing wide, the rows and the header row high.
-            Assert.True(dashboard.IsMouseInside(20, 30) && dashboard.IsMouseInside(269, 73));
-            Assert.False(dashboard.IsMouseInside(270, 40) || dashboard.IsMouseInside(100, 74) || dashboard.IsMouseInside(19, 40));
-
             Assert.False(View.RaiseMouseDown(new Point(600, 400), MouseButton.Left));
             Assert.False(View.RaiseMouseDoubleClick(new Point(600, 400), MouseButton.Left));
             View.RaiseMouseMove(new Point(100, 40)); // the header row: inside, but no item

@@ -15,7 +15,5 @@ namespace Grasshopper.GUI
 
         public PointF CanvasLocation { get; }
         public MouseButtons Button { get; }
-        public float CanvasX => CanvasLocation.X;
-        public float CanvasY => CanvasLocation.Y;
     }
 }

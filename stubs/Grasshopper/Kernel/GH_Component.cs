@@ -181,9 +181,6 @@ namespace Grasshopper.Kernel
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double @default) =>
                 Register<GH_Number>(List, owner, name, nickname, description, access, @default);
 
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) =>
-                Register<GH_Integer>(List, owner, name, nickname, description, access);
-
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int @default) =>
                 Register<GH_Integer>(List, owner, name, nickname, description, access, @default);
 
@@ -216,8 +213,6 @@ namespace Grasshopper.Kernel
             }
 
             private List<IGH_Param> List => owner.Params.Output;
-
-            public int ParamCount => List.Count;
 
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) =>
                 Register<IGH_Goo>(List, owner, name, nickname, description, access);

@@ -49,19 +49,6 @@ namespace Grasshopper.Kernel
             return true;
         }
 
-        /// <summary>HOST PART: removes an object; RemovedFromDocument runs.</summary>
-        public bool RemoveObject(IGH_DocumentObject obj, bool update)
-        {
-            if (!objects.Remove(obj))
-                return false;
-            if (obj is GH_DocumentObject docObject)
-                docObject.Document = null;
-            obj.RemovedFromDocument(this);
-            if (update)
-                NewSolution(false);
-            return true;
-        }
-
         /// <summary>
         /// HOST PART: solves the expired objects (all of them with expireAllObjects) in wire order: sources first, and an
         /// object whose sources were solved is solved again too. New objects start expired; ExpireSolution, AddSource,

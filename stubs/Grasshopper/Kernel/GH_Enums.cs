@@ -23,7 +23,7 @@ namespace Grasshopper.Kernel
 
     public enum GH_LoadingInstruction { Proceed }
 
-    public enum GH_ParameterSide { Input, Output }
+    public enum GH_ParameterSide { Input }
 
     public enum GH_DocumentContext { Loaded, Unloaded }
 

@@ -11,6 +11,5 @@ namespace Rhino.Display
         }
 
         public DisplayPipeline Display { get; }
-        public RhinoViewport Viewport => Display.Viewport;
     }
 }

@@ -27,7 +27,6 @@ namespace Rhino.DocObjects
 
     public enum ObjectPlotColorSource
     {
-        PlotColorFromLayer,
         PlotColorFromObject
     }
 }

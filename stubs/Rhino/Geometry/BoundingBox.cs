@@ -47,7 +47,5 @@ namespace Rhino.Geometry
                 new Point3d(Math.Min(a.Min.X, b.Min.X), Math.Min(a.Min.Y, b.Min.Y), Math.Min(a.Min.Z, b.Min.Z)),
                 new Point3d(Math.Max(a.Max.X, b.Max.X), Math.Max(a.Max.Y, b.Max.Y), Math.Max(a.Max.Z, b.Max.Z)));
         }
-
-        public override string ToString() => $"{Min} - {Max}";
     }
 }

@@ -29,8 +29,6 @@ namespace Rhino.Geometry
 
         public bool IsQuad => C != D;
         public bool IsTriangle => C == D;
-
-        public override string ToString() => IsQuad ? $"Q({A},{B},{C},{D})" : $"T({A},{B},{C})";
     }
 
     /// <summary>

@@ -45,8 +45,6 @@ namespace Rhino.Geometry
             this = new Plane(origin, xform.Apply(Origin + XAxis) - origin, xform.Apply(Origin + YAxis) - origin);
             return true;
         }
-
-        public override string ToString() => $"Origin={Origin} XAxis={XAxis} YAxis={YAxis} ZAxis={ZAxis}";
     }
 
     public struct Interval
@@ -64,8 +62,6 @@ namespace Rhino.Geometry
 
         /// <summary>The parameter at a normalised position (0 gives T0, 1 gives T1).</summary>
         public double ParameterAt(double normalizedParameter) => T0 + (T1 - T0) * normalizedParameter;
-
-        public override string ToString() => $"{T0} To {T1}";
     }
 
     public struct Line

@@ -15,8 +15,6 @@ namespace Rhino.Geometry
         public double Y { get; set; }
 
         public static Point2d operator +(Point2d a, Point2d b) => new Point2d(a.X + b.X, a.Y + b.Y);
-
-        public override string ToString() => $"{X},{Y}";
     }
 
     public struct Point3d
@@ -49,12 +47,9 @@ namespace Rhino.Geometry
         public static Point3d operator +(Point3d a, Point3d b) => new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Point3d operator +(Point3d p, Vector3d v) => new Point3d(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Point3d operator *(Point3d p, double t) => new Point3d(p.X * t, p.Y * t, p.Z * t);
         public static Point3d operator /(Point3d p, double t) => new Point3d(p.X / t, p.Y / t, p.Z / t);
 
         public static implicit operator Point3d(Point3f p) => new Point3d(p.X, p.Y, p.Z);
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 
     public struct Point3f
@@ -69,8 +64,6 @@ namespace Rhino.Geometry
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 
     public struct Vector3f
@@ -85,8 +78,6 @@ namespace Rhino.Geometry
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 
     public struct Vector3d
@@ -106,7 +97,6 @@ namespace Rhino.Geometry
         public double Z { get; set; }
 
         internal static Vector3d XAxis => new Vector3d(1, 0, 0);
-        internal static Vector3d YAxis => new Vector3d(0, 1, 0);
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
@@ -151,15 +141,9 @@ namespace Rhino.Geometry
             return length > 0 ? this / length : this;
         }
 
-        public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Vector3d operator -(Vector3d v) => new Vector3d(-v.X, -v.Y, -v.Z);
         public static Vector3d operator *(Vector3d v, double t) => new Vector3d(v.X * t, v.Y * t, v.Z * t);
-        public static Vector3d operator *(double t, Vector3d v) => v * t;
         public static Vector3d operator /(Vector3d v, double t) => new Vector3d(v.X / t, v.Y / t, v.Z / t);
 
         public static implicit operator Vector3d(Vector3f v) => new Vector3d(v.X, v.Y, v.Z);
-
-        public override string ToString() => $"{X},{Y},{Z}";
     }
 }

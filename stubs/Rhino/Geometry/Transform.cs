@@ -125,14 +125,6 @@ namespace Rhino.Geometry
                 c[4] * v.X + c[5] * v.Y + c[6] * v.Z,
                 c[8] * v.X + c[9] * v.Y + c[10] * v.Z);
         }
-
-        public override string ToString()
-        {
-            var rows = new string[4];
-            for (int r = 0; r < 4; r++)
-                rows[r] = $"{this[r, 0]},{this[r, 1]},{this[r, 2]},{this[r, 3]}";
-            return string.Join("; ", rows);
-        }
     }
 
     /// <summary>A deformation of space; named by the goo base class only.</summary>

@@ -4,7 +4,6 @@ namespace Rhino.Input
     public enum GetResult
     {
         Cancel,
-        Nothing,
         Point
     }
 }

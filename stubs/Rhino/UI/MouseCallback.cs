@@ -98,7 +98,6 @@ namespace Rhino.UI
     {
         None,
         Left,
-        Right,
-        Middle
+        Right
     }
 }

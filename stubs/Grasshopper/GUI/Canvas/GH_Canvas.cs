@@ -122,10 +122,6 @@ namespace Grasshopper.GUI.Canvas
         public GH_ObjectResponse MouseMove(PointF canvasPoint, MouseButtons button) =>
             Route(canvasPoint, button, (a, e) => a.RespondToMouseMove(this, e), true);
 
-        /// <summary>HOST PART: a double click at a canvas point.</summary>
-        public GH_ObjectResponse MouseDoubleClick(PointF canvasPoint, MouseButtons button) =>
-            Route(canvasPoint, button, (a, e) => a.RespondToMouseDoubleClick(this, e), false);
-
         private IGH_Attributes[] Attributes() =>
             document?.Objects.Select(o => o.Attributes).Where(a => a != null).ToArray() ?? new IGH_Attributes[0];
 

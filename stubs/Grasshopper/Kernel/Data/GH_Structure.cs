@@ -8,9 +8,7 @@ namespace Grasshopper.Kernel.Data
 {
     public interface IGH_Structure
     {
-        IList<GH_Path> Paths { get; }
         int PathCount { get; }
-        int DataCount { get; }
         GH_Path get_Path(int index);
         IList get_Branch(int index);
         IEnumerable<IGH_Goo> AllData(bool skipNulls);
@@ -24,8 +22,6 @@ namespace Grasshopper.Kernel.Data
         public GH_Structure() { }
 
         public IList<List<T>> Branches => branches;
-
-        public IList<GH_Path> Paths => paths;
 
         public int PathCount => paths.Count;
 

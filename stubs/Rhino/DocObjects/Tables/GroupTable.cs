@@ -13,8 +13,6 @@ namespace Rhino.DocObjects.Tables
         {
         }
 
-        public int Count => names.Count;
-
         public int Add()
         {
             return Add(null, new Guid[0]);

@@ -16,8 +16,6 @@ namespace Rhino.DocObjects.Tables
 
         public int CurrentLayerIndex { get; set; }
 
-        public int Count => layers.Count;
-
         public Layer this[int index] => layers[index];
 
         public int FindByFullPath(string layerPath, int notFoundReturnValue)

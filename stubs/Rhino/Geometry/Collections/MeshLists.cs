@@ -225,8 +225,6 @@ namespace Rhino.Geometry.Collections
             this.surfaces = surfaces;
         }
 
-        public int Count => surfaces.Count;
-
         public Surface this[int index] => surfaces[index];
     }
 }
