@@ -200,10 +200,14 @@ namespace Zalbedex.Tests
             }
             Assert.False(show.CanInsertParameter(GH_ParameterSide.Input, 4));
             Assert.Equal(new[] { "Items", "_Properties", "_X", "_Y", "_Enable" }, show.Params.Input.Select(p => p.Name));
-            Set(show, "_X", 300);
-            Set(show, "_Y", -1); // negative: the properties' Y stays
             Solve();
-            Assert.Equal("Anchor inherited at 300, 60", show.Message);
+            Assert.Equal("Anchor inherited at 20, 40", show.Message);
+            Redraw();
+            Assert.Equal(new Point(20, 62), Out<DashboardItem>(energy).Single().Rectangle.Location);
+            Set(show, "_X", 300);
+            Set(show, "_Y", -1); // negative: Y stays at 40, written back into the properties
+            Solve();
+            Assert.Equal("Anchor inherited at 300, 40", show.Message);
 
             GetPoint.Answer = () => new Point3d(10, 5, 0); // shown at client (600, 300)
             ClickMenu(show, "> Set anchor point on screen");
@@ -214,7 +218,7 @@ namespace Zalbedex.Tests
             ClickMenu(show, "> Set anchor point on screen"); // cancelled: kept
             Assert.Equal("Anchor saved to 600, 300", show.Message);
             ClickMenu(show, "- Reset anchor");
-            Assert.Equal("Anchor inherited at 300, 60", show.Message);
+            Assert.Equal("Anchor inherited at 300, 40", show.Message);
             Assert.DoesNotContain(show.BuildContextMenu().Items.OfType<ToolStripItem>(), i => i.Text == "- Reset anchor");
         }
 

@@ -544,8 +544,8 @@ namespace Zalbedex.Components._6_Dashboard
                 MutableNickName = false,
                 Optional = true,
             };
-            // Seeds default anchors of 20 for _X and 40 for _Y as volatile data.
-            param.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, Params.Input.Count == 3 ? new GH_Integer(20) : new GH_Integer(40));
+            // Seeds default anchors of 20 for _X and 40 for _Y as persistent data.
+            param.SetPersistentData(Params.Input.Count == 3 ? new GH_Integer(20) : new GH_Integer(40));
             return param;
         }
         public bool DestroyParameter(GH_ParameterSide side, int index) => true;
