@@ -462,6 +462,13 @@ namespace Zalbedex.Tests
             Assert.Equal("A d 5.0 m 100 9 | A: 5.0 m", item);
             Assert.Equal(item, ItemOf(Add(new GH_Dashboard_ConstructItem_OBSOLETE())));
             Assert.Equal(item, ItemOf(Add(new GH_Dashboard_ConstructItem2())));
+            foreach (var c in new GH_Component[] { new GH_Dashboard_ConstructItem(), new GH_Dashboard_ConstructItem_OBSOLETE(), new GH_Dashboard_ConstructItem2() })
+            {
+                Add(c); // null sub items and geometry are passed over
+                Set(c, "Name", "N"); Set(c, "_Sub items", null, null); Set(c, "_Associated Geo", new GH_Mesh(Triangle()), null);
+                Solve();
+                Assert.Empty(Assert.Single(Out<DashboardItem>(c)).Children);
+            }
 
             string PropertiesOf(GH_Component c)
             {

@@ -157,6 +157,8 @@ namespace Zalbedex.Tests
             Set(show, "_Enable", false);
             Solve();
             Assert.Empty(Redraw().Calls);
+            Doc.NotifyUndoStateChanged(); // an undo or redo keeps it off
+            Assert.Empty(Redraw().Calls);
             Set(show, "_Enable", true);
             Set(energy, "Name", ""); // the item component gives no item
             Solve();

@@ -136,14 +136,14 @@ namespace Zalbedex.Components.Obsolete
             var duplicateItems = new List<string>();
             foreach (var subTarget in subTargets)
             {
-                // A null sub item is added to the set before the null skip below, so a second null
-                // counts as a duplicate.
+                // A null sub item is skipped before it reaches the set, so nulls never count as
+                // duplicates.
+                if (subTarget == null) continue;
                 var addedItem = subTargetDistinct.Add(subTarget);
                 if (!addedItem)
                 {
                     duplicateItems.Add(subTarget.Parent?.Name + " -> " + subTarget.Name);
                 }
-                if (subTarget == null) continue;
                 foreach (var second in subTarget.GetAll())
                 {
                     var added = subTargetDistinct.Add(second);

@@ -158,8 +158,8 @@ namespace Zalbedex.Components.Obsolete
 			DA.GetDataList(13, geoObjs);
 
 			// ReferenceID is the id of the Rhino object behind each geometry input. It is used to
-			// highlight or select that object.
-			List<Guid> guids = geoObjs.Select((Grasshopper.Kernel.Types.IGH_GeometricGoo g) => g.ReferenceID).ToList();
+			// highlight or select that object. A null entry gets Guid.Empty.
+			List<Guid> guids = geoObjs.Select((Grasshopper.Kernel.Types.IGH_GeometricGoo g) => g?.ReferenceID ?? default(Guid)).ToList();
 
 			DashboardItem dashboardItem = new(name, description, minValue, maxValue, value, true, color, textColor, 0, "", null, null, true, null, null, null)
 			{

@@ -130,6 +130,7 @@ namespace Zalbedex.Components.Obsolete
                 if (dashboard != null)
                 {
                     dashboard.Enabled = false;
+                    dashboard.MouseCallback.Enabled = false;
                 }
             }
         }

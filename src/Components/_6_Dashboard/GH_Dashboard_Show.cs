@@ -249,6 +249,7 @@ namespace Zalbedex.Components._6_Dashboard
             {
                 dashboard.Enabled = false;
                 dashboard.conduit.Enabled = false;
+                dashboard.MouseCallback.Enabled = false;
             }
         }
 
@@ -302,12 +303,12 @@ namespace Zalbedex.Components._6_Dashboard
 
         /// <summary>
         /// Hiding, unhiding or locking through undo/redo changes Hidden/Locked without a solve.
-        /// This handler applies that to the overlay and redraws only when the enabled state
-        /// flipped.
+        /// This handler applies that to the overlay, kept off while _Enable is false or there are
+        /// no items, and redraws only when the enabled state flipped.
         /// </summary>
         private void Document_UndoStateChanged(object sender, GH_DocUndoEventArgs e)
         {
-            if (dashboard != null && !Hidden && !Locked)
+            if (dashboard != null && enable && items.Count > 0 && !Hidden && !Locked)
             {
                 bool hasChanged = dashboard.Enabled;
                 dashboard.Enabled = true;
