@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 using System.Text;
 using System.Text.Json;
 using Rhino.UI;
@@ -83,12 +84,12 @@ namespace Zalbedex.Dashboards
                 // line break.
                 header.AppendLine();
                 if (wroteName)
-                { header.Append($"{dbi.Name}"); }
+                { header.Append(CsvField(dbi.Name)); }
                 if (wroteDescription)
                 {
                     if (wroteName)
                     { header.Append(@","); }
-                    header.Append($"{dbi.Description}");
+                    header.Append(CsvField(dbi.Description));
                 }
                 if (wroteValue)
                 {
@@ -96,7 +97,9 @@ namespace Zalbedex.Dashboards
                     // column positions as the header.
                     if (wroteName || wroteDescription)
                     { header.Append(@","); }
-                    header.Append($"{dbi.Value}");
+                    // Numbers are written with the invariant culture, so a decimal comma never
+                    // splits a cell.
+                    header.Append(dbi.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 if (wroteTarget)
                 {
@@ -107,7 +110,7 @@ namespace Zalbedex.Dashboards
                     // comma.
                     for (int i = 0; i < dbi.Targets.Count; i++)
                     {
-                        header.Append(dbi.Targets[i].Value);
+                        header.Append(dbi.Targets[i].Value.ToString(CultureInfo.InvariantCulture));
                         if (i != dbi.Targets.Count - 1)
                         {
                             header.Append(@"/");
@@ -118,10 +121,20 @@ namespace Zalbedex.Dashboards
                 {
                     if (wroteName || wroteDescription || wroteValue || wroteTarget)
                     { header.Append(@","); }
-                    header.Append($"{dbi.Units.ToString()}");
+                    header.Append(CsvField(dbi.Units));
                 }
             }
             WriteFile(filePath, header.ToString());
+        }
+
+        /// <summary>
+        /// A text with a comma, quote or line break is quoted, its quotes doubled, so it stays one
+        /// cell.
+        /// </summary>
+        private static string CsvField(string text)
+        {
+            if (text == null || text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0) return text;
+            return "\"" + text.Replace("\"", "\"\"") + "\"";
         }
         public static void Export2Json(IEnumerable<DashboardItem> dashboardItems, string filePath)
         {

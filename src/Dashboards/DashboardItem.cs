@@ -863,6 +863,12 @@ namespace Zalbedex.Dashboards
         }
       }
       
+      // Nothing was baked: the undo record is closed and no text dot is added.
+      if (boundingBox == null)
+      {
+        doc.EndUndoRecord(undoId);
+        return;
+      }
       // The text dot is placed at the union box centre of everything baked. It goes on the current
       // layer in black, is added to the same group, and the group is renamed to the item name.
       var boundingBoxCenter = boundingBox.Value.Center;
@@ -909,6 +915,7 @@ namespace Zalbedex.Dashboards
     public virtual void ResetHitRectangle()
     {
       Rectangle = DefaultRectangle;
+      pinObjectRectangle = DefaultRectangle;
       Children?.ForEach(c =>
       {
         c.ResetHitRectangle();
@@ -1200,8 +1207,9 @@ namespace Zalbedex.Dashboards
       // The duplicate gets its own geometry copies and recursively duplicated children, unlike
       // FromAnother alone.
       newItem.AssociatedGeometry = this.AssociatedGeometry.Select(
-        o => o.DuplicateGeometry()).ToList();
+        o => o?.DuplicateGeometry()).ToList();
       newItem.Children = this.Children.Select(o => (DashboardItem)((IGH_Goo)o).Duplicate()).ToList();
+      newItem.Children.ForEach(c => c.Parent = newItem);
       return newItem;
     }
     string IGH_Goo.ToString()
@@ -1263,7 +1271,8 @@ namespace Zalbedex.Dashboards
       writer.SetString("description", Description);
       writer.SetDrawingColor("color", Color);
       // Only the name, description, colour and the children as JSON are stored. Properties marked
-      // JsonIgnore, such as geometry, parent and text colour, are not restored.
+      // JsonIgnore, such as geometry and text colour, are not restored; Read links the children
+      // back to their parents.
       writer.SetByteArray("children", JsonSerializer.SerializeToUtf8Bytes(Children));
       return true;
     }
@@ -1285,6 +1294,14 @@ namespace Zalbedex.Dashboards
         try
         {
           Children = JsonSerializer.Deserialize<List<DashboardItem>>(reader.GetByteArray("children"));
+          // Parent is not in the JSON, so each nested item is linked back to its parent, one level
+          // deeper.
+          foreach (var parent in new[] { this }.Concat(GetAll()))
+            foreach (var child in parent.Children.Where(c => c != null))
+            {
+              child.Parent = parent;
+              child.NestedDepth = parent.NestedDepth + 1;
+            }
         }
         catch (JsonException)
         {

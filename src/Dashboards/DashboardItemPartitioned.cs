@@ -24,6 +24,7 @@ namespace Zalbedex.Dashboards
         {
             HitRectangles?.ForEach(r => r = DefaultRectangle);
             Rectangle = DefaultRectangle;
+            pinObjectRectangle = DefaultRectangle;
             Children?.ForEach(c => c.ResetHitRectangle());
         }
 
@@ -109,16 +110,15 @@ namespace Zalbedex.Dashboards
             hoveredItem = null;
             selectedItem = this;
 
-            // HitRectangles[i] maps to NestedItems[i] only because null nested items get no
-            // rectangle; once a null entry appears, later indices point at the wrong item or past
-            // the end.
+            // Null nested items get no rectangle, so HitRectangles[i] maps to the i-th non-null
+            // nested item.
             if (Rectangle.Contains(mouseX, mouseY) && HitRectangles != null)
             {
                 for (int i = 0; i < HitRectangles.Count; i++)
                 {
                     if (HitRectangles[i].Contains(mouseX, mouseY))
                     {
-                        hoveredItem = NestedItems[i];
+                        hoveredItem = NestedItems.Where(it => it != null).ElementAt(i);
                         return true;
                     }
                 }

@@ -165,7 +165,7 @@ namespace Zalbedex.Dashboards
             dashboard._widthPerColumn = (int)(dashboard._widthPerColumn * 1.5);
             anchor = new Point2d(anchor.X + FullWidth / 2, anchor.Y + dashboard._lineHeight + dashboard._padding + FullWidth / 2);
 
-            var viewport = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport;
+            var viewport = dp.Viewport;
             cPlane = viewport.ConstructionPlane();
             viewport.GetFrustumNearPlane(out Plane camPlane);
             viewport.GetFrustumFarPlane(out Plane plane);
@@ -263,9 +263,9 @@ namespace Zalbedex.Dashboards
                     1,-1,-1,1,0
                 };
 
-            // k picks how many shadow passes are drawn before the text: all four for white text,
-            // none for dark text with an RGB sum of 315 or less, and only one for other light
-            // colours.
+            // k picks how many shadow passes are drawn before the text, as for the bar text: one
+            // for white text, none for dark text with an RGB sum of 315 or less, and all four for
+            // other colours.
             int k = TextColor == Color.White ? 3 : (TextColor.R + TextColor.G + TextColor.B <= 315 ? 4 : 0);
             // The shadow copies are drawn first, offset diagonally by one pixel, and the real text
             // colour is drawn last so it ends up on top.

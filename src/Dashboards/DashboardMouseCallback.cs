@@ -448,9 +448,9 @@ namespace Zalbedex.Dashboards
                             }
                         }
 
-                        // The menu position is converted from viewport to screen coordinates using
-                        // the active view, which is taken to be the one clicked.
-                        var vp = Doc.Views.ActiveView.ActiveViewport;
+                        // The menu position is converted from viewport to screen coordinates in the
+                        // view that was clicked.
+                        var vp = e.View.ActiveViewport;
                         cm.Show(vp.ClientToScreen(e.ViewportPoint));
                     }
 

@@ -78,16 +78,15 @@ namespace Zalbedex.Dashboards
             var objectsWithBoundingBox = m_data.OfType<DashboardItem>().Where(item => item != null && item.AssociatedGeometry.Count > 0);
 
 
-            // The union is seeded from the first item whose bounding box updates; if no item has
-            // geometry, or the first one fails to update, Unset is returned and later items are
-            // not considered.
-            if (objectsWithBoundingBox.FirstOrDefault() is DashboardItem firstItem && firstItem.UpdateBoundingBox())
+            // The union is seeded from the first item whose bounding box updates; if none does,
+            // Unset is returned.
+            if (objectsWithBoundingBox.FirstOrDefault(item => item.UpdateBoundingBox()) is DashboardItem firstItem)
                 box = firstItem.Boundingbox ?? default;
             else
                 return box;
 
-            // Skip(1) avoids counting the seed item twice; items whose UpdateBoundingBox returns
-            // false are left out of the union.
+            // Items whose UpdateBoundingBox returns false are left out of the union; the seed may
+            // be met again, which leaves the union unchanged.
             foreach (var item in objectsWithBoundingBox.Skip(1))
                 if (item.UpdateBoundingBox())
                     box.Union(item.Boundingbox ?? default);

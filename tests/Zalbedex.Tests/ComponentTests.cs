@@ -327,7 +327,8 @@ namespace Zalbedex.Tests
         [Fact]
         public void ExportWritesJsonAndCsvThroughTheSaveDialog()
         {
-            var c = HouseWithRoomAndTarget(out _);
+            var c = HouseWithRoomAndTarget(out var room);
+            Set(room, "_Description", "North, \"small\""); Set(room, "Value", 5.5);
             var export = Add(new GH_Dashboard_Export());
             Wire(c, export, "Dashboard item");
             Set(export, "Export...", true);
@@ -343,8 +344,11 @@ namespace Zalbedex.Tests
             Assert.Equal(255, root.GetProperty("Color").GetProperty("A").GetInt32()); // a colour stays an object with its channels
 
             SaveFileDialog.Answer = _ => csv;
-            ClickMenu(c, "Export Data...");
-            Assert.Equal(new[] { "Name,Description,Value,Target,Units", "House,Total,20,8,m2", "Room,,5,," }, File.ReadAllLines(csv));
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a decimal comma
+            try { ClickMenu(c, "Export Data..."); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+            Assert.Equal(new[] { "Name,Description,Value,Target,Units", "House,Total,20,8,m2", "Room,\"North, \"\"small\"\"\",5.5,," }, File.ReadAllLines(csv));
             File.Delete(json); File.Delete(csv);
         }
 
@@ -426,6 +430,9 @@ namespace Zalbedex.Tests
             var kid = Assert.Single(items[0].Children);
             var target = Assert.Single(kid.Targets);
             Assert.Equal(("Kid", 4.0, Color.Teal.ToArgb(), "T", 9.0), (kid.Name, kid.Value, kid.Color.ToArgb(), target.Name, target.Value));
+
+            var copy = (DashboardItem)((IGH_Goo)items[0].WithGeometry(new List<IGH_GeometricGoo> { null })).Duplicate(); // as the host copies data
+            Assert.Same(copy, Assert.Single(copy.Children).Parent);
         }
 
         [Fact]

@@ -480,6 +480,11 @@ namespace Zalbedex.Tests
             View.RaiseMouseMove(Inside(glassSegment));
             Assert.Same(Out<DashboardItem>(glass).Single(), show.dashboard.HighlightedItem);
             Assert.Equal(glassSegment, Filled(Redraw(), Color.FromArgb(230, 225, 225, 225)).Single());
+
+            ((DashboardItemPartitioned)Out<DashboardItem>(split).Single()).NestedItems.Insert(0, null); // a null sub item draws no segment
+            Redraw();
+            View.RaiseMouseMove(Inside(glassSegment));
+            Assert.Same(Out<DashboardItem>(glass).Single(), show.dashboard.HighlightedItem);
         }
 
         // Job 9
@@ -530,6 +535,9 @@ namespace Zalbedex.Tests
             Assert.True(doc.UndoRecords.Single().Ended);
 
             Out<DashboardItem>(empty).Single().BakeRhinoGeometries(); // nothing to bake: the undo record is closed all the same
+            Set(empty, "_Associated Geo", null, null);
+            Solve();
+            Out<DashboardItem>(empty).Single().BakeRhinoGeometries(); // only null geometry: the same
             Assert.Equal(3, doc.Objects.Count);
             Assert.All(doc.UndoRecords, r => Assert.True(r.Ended));
         }
