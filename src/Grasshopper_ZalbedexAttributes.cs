@@ -203,8 +203,8 @@ namespace Zalbedex
 
             Size newSize = image.Size;
 
-            // The second check recomputes from the original size, so it overrides the first. For
-            // example, 1600x1400 becomes 685x600 and 1000x500 becomes 800x400. Integer division
+            // The second check works on the size after the first, so both limits hold. For
+            // example, 1600x1400 becomes 685x600 and 2000x700 becomes 800x280. Integer division
             // truncates.
             if (image.Size.Width > 800)
             {
@@ -212,10 +212,10 @@ namespace Zalbedex
                 newSize.Height = image.Size.Height * 800 / image.Size.Width;
             }
 
-            if (image.Size.Height > 600)
+            if (newSize.Height > 600)
             {
+                newSize.Width = newSize.Width * 600 / newSize.Height;
                 newSize.Height = 600;
-                newSize.Width = image.Size.Width * 600 / image.Size.Height;
             }
 
 
@@ -225,6 +225,7 @@ namespace Zalbedex
             previewForm.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 
             previewForm.ClientSize = resized.Size + new Size(0, 50);
+            resized.Dispose();
 
 
             var PictureBox = new System.Windows.Forms.PictureBox
@@ -237,8 +238,8 @@ namespace Zalbedex
             var button = new System.Windows.Forms.Button
             {
                 Location = new Point(0, 200),
-                Size = new Size(50, 200),
-                Dock = System.Windows.Forms.DockStyle.Fill,
+                Size = new Size(50, 50),
+                Dock = System.Windows.Forms.DockStyle.Bottom,
                 Text = "Open example file",
             };
 
@@ -248,9 +249,10 @@ namespace Zalbedex
             previewForm.Controls.Add(PictureBox);
             previewForm.Controls.Add(button);
 
-            previewForm.Name = "Click the image to open example";
+            previewForm.Text = "Click the image to open example";
             // This call is modal and blocks until the window closes.
             previewForm.ShowDialog();
+            image.Dispose();
         }
 
         #endregion IndividuelMethods

@@ -117,7 +117,7 @@ namespace Zalbedex.GHCustomControl.Controls
             {
                 DropDownItem t = (DropDownItem)items[i];
                 t.Attributes = Attributes;
-                t.Index = Items.Length + i;
+                t.Index = Items.Length;
                 Items = Items.Concat(new DropDownItem[] { t }).ToArray();
             }
             Count = Items.Length;

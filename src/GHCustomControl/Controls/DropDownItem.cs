@@ -115,12 +115,12 @@ namespace Zalbedex.GHCustomControl.Controls
                 // Offset / 3 is a 2 px inset. The text starts 2 px past the image.
                 graphics.DrawImage(_image, Bounds.X + Offset / 3f, Bounds.Y + Offset / 3f);
                 graphics.DrawString(Name, SmallFont, containsCursor ? Brushes.White : Brushes.Black,
-                                                                        _image.Width + Bounds.X + 2 + Offset / 3f, Bounds.Y + Offset / 3f, new StringFormat());
+                                                                        _image.Width + Bounds.X + 2 + Offset / 3f, Bounds.Y + Offset / 3f);
             }
             else
             {
                 graphics.DrawString(Name, SmallFont, containsCursor ? Brushes.White : Brushes.Black,
-                                                                    Bounds.X + 2 * Offset / 3f, Bounds.Y + Offset / 3f, new StringFormat());
+                                                                    Bounds.X + 2 * Offset / 3f, Bounds.Y + Offset / 3f);
             }
 
         }

@@ -90,8 +90,8 @@ namespace Zalbedex.Helpers.Geometry
                 // The zero-argument meshing parameters apply only when the caller passes none.
                 mp = mp ?? new MeshingParameters(0);
                 var meshes = Mesh.CreateFromBrep(brep, mp);
-                // Assumes CreateFromBrep returned at least one mesh, so a null or empty result
-                // throws here.
+                // A brep that cannot be meshed gives null, as other unmeshable input does.
+                if (meshes == null || meshes.Length == 0) return null;
                 var mesh = meshes[0];
                 for (int i = 1; i < meshes.Length; i++)
                 {
@@ -130,9 +130,9 @@ namespace Zalbedex.Helpers.Geometry
             double ac = a.DistanceTo(c);
             double bc = a.DistanceTo(b);
             double s = (ab + ac + bc) / 2;
-            // Rounding on a nearly collinear triangle can make the product slightly negative, and
-            // Sqrt then returns NaN.
-            return Math.Sqrt(s * (s - ab) * (s - ac) * (s - bc));
+            // Rounding on a nearly collinear triangle can make the product slightly negative; it is
+            // taken as 0, so the area is 0 rather than NaN.
+            return Math.Sqrt(Math.Max(0, s * (s - ab) * (s - ac) * (s - bc)));
         }
 
         /// <summary>
@@ -402,9 +402,12 @@ namespace Zalbedex.Helpers.Geometry
                 {
                     collidingFaces.Add(mesh.Faces[i]);
 
-                    // The row index is a face index, so a mesh with more faces than polylines
-                    // throws IndexOutOfRange here.
-                    results[i, 0] = true;
+                    // The polylines that own the face's original vertices are flagged as crossing
+                    // each other.
+                    var owners = new[] { A, B, C }.Where(v => v < cis.Length).Select(v => cis[v]).ToList();
+                    foreach (int p in owners)
+                        foreach (int q in owners)
+                            results[p, q] = true;
 
                     return; // Mesh is already borked, do nothing.
 
@@ -498,8 +501,9 @@ namespace Zalbedex.Helpers.Geometry
 
             for (int i = 0; i < brepFaceList.Count; i++)
             {
-                // Create a mesh for each Brep face using the provided meshing parameters
-                Mesh meshFace = Mesh.CreateFromSurface(brepFaceList[i], mp);
+                // Create a mesh for each Brep face using the provided meshing parameters; the face
+                // is meshed as a brep of its own, so its trims are kept
+                Mesh[] meshFace = Mesh.CreateFromBrep(brepFaceList[i].DuplicateFace(false), mp);
 
                 // Add the mesh for this face to the assembled mesh
                 assembledMesh.Append(meshFace);

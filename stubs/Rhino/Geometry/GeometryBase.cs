@@ -208,5 +208,8 @@ namespace Rhino.Geometry
         internal override Interval DomainOf(int direction) => UnderlyingSurface.Domain(direction);
 
         internal override Point3d Evaluate(double u, double v) => UnderlyingSurface.PointAt(u, v);
+
+        /// <summary>A Brep of this face alone (faces here have no trims).</summary>
+        public Brep DuplicateFace(bool duplicateMeshes) => Brep.CreateFromSurface((Surface)UnderlyingSurface.Duplicate());
     }
 }
