@@ -31,14 +31,14 @@ namespace Zalbedex.Dashboards
             foreach (var dbi in dashboardItems)
             {
                 data.Add(dbi);
-                data.AddRange(new[] { dbi }.SelectManyRecursive(dbi => dbi.Children));
+                data.AddRange(new[] { dbi }.SelectManyRecursive(child => child.Children));
             }
 
-            var header = new StringBuilder();
+            var csv = new StringBuilder();
             bool wroteName = false;
             if (data.SelectMany(dbi => dbi.Name).ToList().Count > 0)
             {
-                header.Append(CSVHeaders.Name.ToString());
+                csv.Append(CSVHeaders.Name.ToString());
                 wroteName = true;
             }
             bool wroteDescription = false;
@@ -46,9 +46,9 @@ namespace Zalbedex.Dashboards
             {
                 // A comma goes in only after an earlier column, so the header never starts with a
                 // separator.
-                if (header.Length > 0)
-                { header.Append(@","); }
-                header.Append(CSVHeaders.Description.ToString());
+                if (csv.Length > 0)
+                { csv.Append(@","); }
+                csv.Append(CSVHeaders.Description.ToString());
                 wroteDescription = true;
             }
             bool wroteValue = false;
@@ -56,25 +56,25 @@ namespace Zalbedex.Dashboards
             // whenever there is at least one row.
             if (data.Select(dbi => dbi.Value).ToList().Count > 0)
             {
-                if (header.Length > 0)
-                { header.Append(@","); }
-                header.Append(CSVHeaders.Value.ToString());
+                if (csv.Length > 0)
+                { csv.Append(@","); }
+                csv.Append(CSVHeaders.Value.ToString());
                 wroteValue = true;
             }
             bool wroteTarget = false;
             if (data.SelectMany(dbi => dbi.Targets).ToList().Count > 0)
             {
-                if (header.Length > 0)
-                { header.Append(@","); }
-                header.Append(CSVHeaders.Target.ToString());
+                if (csv.Length > 0)
+                { csv.Append(@","); }
+                csv.Append(CSVHeaders.Target.ToString());
                 wroteTarget = true;
             }
             bool wroteUnits = false;
             if (data.SelectMany(dbi => dbi.Units).ToList().Count > 0)
             {
-                if (header.Length > 0)
-                { header.Append(@","); }
-                header.Append(CSVHeaders.Units.ToString());
+                if (csv.Length > 0)
+                { csv.Append(@","); }
+                csv.Append(CSVHeaders.Units.ToString());
                 wroteUnits = true;
             }
             // body
@@ -82,49 +82,49 @@ namespace Zalbedex.Dashboards
             {
                 // The newline goes before each row rather than after, so the file has no trailing
                 // line break.
-                header.AppendLine();
+                csv.AppendLine();
                 if (wroteName)
-                { header.Append(CsvField(dbi.Name)); }
+                { csv.Append(CsvField(dbi.Name)); }
                 if (wroteDescription)
                 {
                     if (wroteName)
-                    { header.Append(@","); }
-                    header.Append(CsvField(dbi.Description));
+                    { csv.Append(@","); }
+                    csv.Append(CsvField(dbi.Description));
                 }
                 if (wroteValue)
                 {
                     // The separator tests mirror the header flags, so each row keeps the same
                     // column positions as the header.
                     if (wroteName || wroteDescription)
-                    { header.Append(@","); }
+                    { csv.Append(@","); }
                     // Numbers are written with the invariant culture, so a decimal comma never
                     // splits a cell.
-                    header.Append(dbi.Value.ToString(CultureInfo.InvariantCulture));
+                    csv.Append(dbi.Value.ToString(CultureInfo.InvariantCulture));
                 }
                 if (wroteTarget)
                 {
                     if (wroteName || wroteDescription || wroteValue)
-                    { header.Append(@","); }
+                    { csv.Append(@","); }
                     // All targets share one cell, joined with "/", e.g. 10, 20 and 30 give
                     // "10/20/30". An item with no targets leaves the cell empty but keeps its
                     // comma.
                     for (int i = 0; i < dbi.Targets.Count; i++)
                     {
-                        header.Append(dbi.Targets[i].Value.ToString(CultureInfo.InvariantCulture));
+                        csv.Append(dbi.Targets[i].Value.ToString(CultureInfo.InvariantCulture));
                         if (i != dbi.Targets.Count - 1)
                         {
-                            header.Append(@"/");
+                            csv.Append(@"/");
                         }
                     }
                 }
                 if (wroteUnits)
                 {
                     if (wroteName || wroteDescription || wroteValue || wroteTarget)
-                    { header.Append(@","); }
-                    header.Append(CsvField(dbi.Units));
+                    { csv.Append(@","); }
+                    csv.Append(CsvField(dbi.Units));
                 }
             }
-            WriteFile(filePath, header.ToString());
+            WriteFile(filePath, csv.ToString());
         }
 
         /// <summary>
@@ -142,16 +142,16 @@ namespace Zalbedex.Dashboards
             {
                 WriteIndented = true,
             };
-            string strOut;
+            string json;
             // A single item is written as a bare JSON object rather than a one-element array, so
             // readers must accept both shapes.
             if (dashboardItems.Count() == 1)
-            { strOut = JsonSerializer.Serialize(dashboardItems.First(), serOptions); }
+            { json = JsonSerializer.Serialize(dashboardItems.First(), serOptions); }
             else
-            { strOut = JsonSerializer.Serialize(dashboardItems, serOptions); }
-            WriteFile(filePath, strOut);
+            { json = JsonSerializer.Serialize(dashboardItems, serOptions); }
+            WriteFile(filePath, json);
         }
-        public static void WriteFile(in string filePath, in string content)
+        public static void WriteFile(string filePath, string content)
         {
             File.WriteAllText(filePath, content);
         }
@@ -169,8 +169,8 @@ namespace Zalbedex.Dashboards
             {
                 FileName = $"{dashboardItems.Where(it => it != null).First().Name}.json",
                 Title = "Set path and name to save dashboards as",
-                Filter = $"JSON|*.json|CSV|*.csv|All Files|*",
-                DefaultExt = $"json"
+                Filter = "JSON|*.json|CSV|*.csv|All Files|*",
+                DefaultExt = "json"
             };
             // This adds the PDF choice to the dialog, so the ".pdf" case below can be reached.
             SetLinkLogo.AppendPdf(sfd);

@@ -86,7 +86,7 @@ namespace Zalbedex.Dashboards
 
     [JsonIgnore]
     protected static readonly Rectangle DefaultRectangle = new(0, 0, 0, 0);
-    protected Rectangle pinObjectRectangle { get; set; } = Rectangle.Empty;
+    protected Rectangle PinObjectRectangle { get; set; } = Rectangle.Empty;
     private bool showChildren = true;
     [JsonIgnore] public Dictionary<string, RightClickEventHandler> RightClickMenuItems { get; set; }
     public delegate void RightClickEventHandler(object sender, DashboardItemEventArgs e);
@@ -210,7 +210,7 @@ namespace Zalbedex.Dashboards
       return "Brightfield DashboardItem: " + this.Name + ", " + this.ValueFormatted + " " + this.Units;
     }
 
-    public virtual void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset = 0)
+    public virtual void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent = 0)
     {
       // The row goes into a new column when the drawn-item count reaches MaxItems, or when the
       // next row would come within 30 px of the bottom of the active view. If no view is active, a
@@ -269,18 +269,18 @@ namespace Zalbedex.Dashboards
 
       // The drawing order sets the stacking. The background and fill go first, then the text, then
       // the target markers, the pin mark and the expander on top.
-      DrawBar(anchor, dashboard, dp, tempOffset, actualObjColor);
-      DrawBarText(anchor, dashboard, dp, tempOffset);
-      DrawTargets(anchor, dashboard, dp, tempOffset);
-      DrawPinnedMark(in anchor, dashboard, dp, in tempOffset);
-      DrawExpandCross(anchor, dashboard, dp, tempOffset, isActiveViewport, isItemHighlighted);
+      DrawBar(anchor, dashboard, dp, indent, actualObjColor);
+      DrawBarText(anchor, dashboard, dp, indent);
+      DrawTargets(anchor, dashboard, dp, indent);
+      DrawPinnedMark(in anchor, dashboard, dp, in indent);
+      DrawExpandCross(anchor, dashboard, dp, indent, isActiveViewport, isItemHighlighted);
 
       if (ShowChildren)
       {
         // iterate through the children and draw them using the drawitem function
         foreach (DashboardItem child in this.Children)
         {
-          child?.DrawItem(ref anchor, dashboard, dp, tempOffset + dashboard.HorizontalOffset);
+          child?.DrawItem(ref anchor, dashboard, dp, indent + dashboard.HorizontalOffset);
         }
 
         if (Children.Count > 0)
@@ -351,7 +351,7 @@ namespace Zalbedex.Dashboards
       doc.EndUndoRecord(undoId);
     }
     
-    public virtual void DrawItem3d(ref Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int tempOffset = 0)
+    public virtual void DrawItem3d(ref Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int indent = 0)
     {
       dashboard._height += dashboard._lineHeight + dashboard._padding;
       // The 3D legend builds downward, so Y decreases per row. In the viewport, screen Y grows
@@ -360,8 +360,8 @@ namespace Zalbedex.Dashboards
       
       Color actualObjColor = this.Color;
 
-      DrawBar3d(anchor, dashboard, geometries, tempOffset, actualObjColor);
-      DrawBarText3d(anchor, dashboard, geometries, tempOffset);
+      DrawBar3d(anchor, dashboard, geometries, indent, actualObjColor);
+      DrawBarText3d(anchor, dashboard, geometries, indent);
 
       if (this.ShowChildren)
       {
@@ -370,7 +370,7 @@ namespace Zalbedex.Dashboards
         {
           // The child indent is HorizontalOffset scaled by 0.2 m and truncated to int. This is
           // because the offset is carried as an integer.
-          child?.DrawItem3d(ref anchor, dashboard, geometries, tempOffset + (int)(dashboard.HorizontalOffset*0.2.FromMeter()));
+          child?.DrawItem3d(ref anchor, dashboard, geometries, indent + (int)(dashboard.HorizontalOffset*0.2.FromMeter()));
         }
 
         if (Children.Count > 0)
@@ -380,26 +380,26 @@ namespace Zalbedex.Dashboards
       }
     }
 
-    public virtual void DrawBar3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int tempOffset, Color foregroundColor)
+    public virtual void DrawBar3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int indent, Color foregroundColor)
     {
-      var fullWidth = dashboard._widthPerColumn - Math.Abs(tempOffset);
-      DrawBackgroundRectangle3d(anchor, dashboard, geometries, tempOffset, foregroundColor,fullWidth);
+      var fullWidth = dashboard._widthPerColumn - Math.Abs(indent);
+      DrawBackgroundRectangle3d(anchor, dashboard, geometries, indent, foregroundColor,fullWidth);
 
       // Fill is (Value - Min) / (Max - Min). For example, Value 30 in the range 10..60 gives 0.4.
       // With CapMinMax only the upper end is clamped to 1.
-      var fillLevelPercent = (this.Value - this.MinValue) / (this.MaxValue - this.MinValue);
+      var fillFraction = (this.Value - this.MinValue) / (this.MaxValue - this.MinValue);
       if (CapMinMax)
       {
-        fillLevelPercent = fillLevelPercent > 1 ? 1 : fillLevelPercent;
+        fillFraction = fillFraction > 1 ? 1 : fillFraction;
       }
       // If value, min and max are all zero, the bar is shown full rather than computing 0/0.
       if (this.Value == 0 && this.MaxValue == 0 && this.MinValue == 0)
-        fillLevelPercent = 1;
+        fillFraction = 1;
 
       // The fill width is truncated to whole pixels, and the frame is taken off both sides of it.
-      int width = (int)(fullWidth * fillLevelPercent);
+      int width = (int)(fullWidth * fillFraction);
       
-      var rectangle = new Rectangle((int) anchor.X + (tempOffset > 0 ? tempOffset : 0) + dashboard._frame,
+      var rectangle = new Rectangle((int) anchor.X + (indent > 0 ? indent : 0) + dashboard._frame,
         (int) anchor.Y + dashboard._frame, width -
                                            dashboard._frame * 2, dashboard._lineHeight - dashboard._frame * 2);
 
@@ -407,48 +407,48 @@ namespace Zalbedex.Dashboards
 
     }
     
-    public virtual void DrawBar(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset,
+    public virtual void DrawBar(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent,
       Color foregroundColor)
     {
-      var fullWidth = dashboard._widthPerColumn - Math.Abs(tempOffset);
+      var fullWidth = dashboard._widthPerColumn - Math.Abs(indent);
 
-      DrawBackgroundRectangle(anchor, dashboard, dp, tempOffset, foregroundColor, fullWidth);
+      DrawBackgroundRectangle(anchor, dashboard, dp, indent, foregroundColor, fullWidth);
 
       // This is the same fill rule as DrawBar3d. It should stay in step so the viewport bar and
       // the baked legend match.
-      var fillLevelPercent = (this.Value - this.MinValue) / (this.MaxValue - this.MinValue);
+      var fillFraction = (this.Value - this.MinValue) / (this.MaxValue - this.MinValue);
       if (CapMinMax)
       {
-        fillLevelPercent = fillLevelPercent > 1 ? 1 : fillLevelPercent;
+        fillFraction = fillFraction > 1 ? 1 : fillFraction;
       }
       if (this.Value == 0 && this.MaxValue == 0 && this.MinValue == 0)
-        fillLevelPercent = 1;
+        fillFraction = 1;
 
-      int width = (int) (fullWidth * fillLevelPercent);
+      int width = (int) (fullWidth * fillFraction);
 
-      var rectangle = new Rectangle((int) (anchor.X + (tempOffset > 0 ? tempOffset : 0) + dashboard._frame),
+      var rectangle = new Rectangle((int) (anchor.X + (indent > 0 ? indent : 0) + dashboard._frame),
         (int) anchor.Y + dashboard._frame, width -
                                            dashboard._frame * 2, dashboard._lineHeight - dashboard._frame * 2);
       dp.Draw2dRectangle(rectangle, Color.Black, 0, foregroundColor);
     }
 
-    public virtual void DrawTargets(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset)
+    public virtual void DrawTargets(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent)
     {
-      var fullWidth = Math.Max(0, dashboard._widthPerColumn - Math.Abs(tempOffset));
+      var fullWidth = Math.Max(0, dashboard._widthPerColumn - Math.Abs(indent));
       
       if (dashboard.ShowTargets)
       {
         foreach (var target in this.Targets)
         {
           // Draw separator for each target
-          var fillLevelPercentTarget = (target.Value - this.MinValue) / (this.MaxValue - this.MinValue);
-          int widthTarget = (int) (fullWidth * fillLevelPercentTarget);
+          var targetFillFraction = (target.Value - this.MinValue) / (this.MaxValue - this.MinValue);
+          int widthTarget = (int) (fullWidth * targetFillFraction);
           // The marker x is capped at the column width so a target above Max stays inside the
           // column. The marker is 5 px × Scale wide and one padding taller than the row, centred
           // on it. The rectangle is kept on the target for mouse hit tests.
           target.Rectangle = new Rectangle(
             (int) (anchor.X + Math.Min(dashboard._widthPerColumn,
-                     (tempOffset > 0 ? tempOffset : 0) + widthTarget)),
+                     (indent > 0 ? indent : 0) + widthTarget)),
             (int) anchor.Y - dashboard._padding / 2, (int) (5 * dashboard.Scale),
             dashboard._lineHeight + dashboard._padding);
           // Green means Value has reached the target and red means it has not. The highlighted
@@ -466,7 +466,7 @@ namespace Zalbedex.Dashboards
     }
     
     
-    public virtual void DrawBackgroundRectangle3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int tempOffset,
+    public virtual void DrawBackgroundRectangle3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int indent,
       Color foregroundColor, int fullWidth)
     {
       // Without an override, the background is the bar colour divided by 1.4 per channel, with
@@ -474,12 +474,12 @@ namespace Zalbedex.Dashboards
       // gives (100,50,150) at A 127.
       var backgroundColor = dashboard.BackgroundColorOverride ??
                             Color.FromArgb((int) (foregroundColor.A * dashboard.BackgroundOpacity),
-                              (int) ((float) foregroundColor.R / 1.4), (int) ((float) foregroundColor.G / 1.4),
-                              (int) ((float) foregroundColor.B / 1.4));  
+                              (int) (foregroundColor.R / 1.4), (int) (foregroundColor.G / 1.4),
+                              (int) (foregroundColor.B / 1.4));  
       
       // The background rectangle doubles as the hit rectangle. Contains and ResetHitRectangle
       // depend on it being set here.
-      this.Rectangle = new Rectangle((int) (anchor.X + (tempOffset > 0 ? tempOffset : 0)), (int) anchor.Y,
+      this.Rectangle = new Rectangle((int) (anchor.X + (indent > 0 ? indent : 0)), (int) anchor.Y,
         fullWidth, dashboard._lineHeight);
       
       var surface = SurfaceFromRectangle(Rectangle, backgroundColor);
@@ -498,20 +498,20 @@ namespace Zalbedex.Dashboards
         new ObjectAttributes() {ColorSource = ObjectColorSource.ColorFromObject, ObjectColor = fillColor});
     }
     
-    public virtual void DrawBackgroundRectangle(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset,
+    public virtual void DrawBackgroundRectangle(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent,
       Color foregroundColor, int fullWidth)
     {
       var backgroundColor = dashboard.BackgroundColorOverride ??
                             Color.FromArgb((int) (foregroundColor.A * dashboard.BackgroundOpacity),
-                              (int) ((float) foregroundColor.R / 1.4), (int) ((float) foregroundColor.G / 1.4),
-                              (int) ((float) foregroundColor.B / 1.4));
+                              (int) (foregroundColor.R / 1.4), (int) (foregroundColor.G / 1.4),
+                              (int) (foregroundColor.B / 1.4));
 
-      this.Rectangle = new Rectangle((int) (anchor.X + (tempOffset > 0 ? tempOffset : 0)), (int) anchor.Y,
+      this.Rectangle = new Rectangle((int) (anchor.X + (indent > 0 ? indent : 0)), (int) anchor.Y,
         fullWidth, dashboard._lineHeight);
       dp.Draw2dRectangle(Rectangle, Color.Black, 0, backgroundColor);
     }
 
-    public virtual void DrawBarText3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int tempOffset)
+    public virtual void DrawBarText3d(Point2d anchor, Dashboard dashboard, List<(GeometryBase geometry, ObjectAttributes attr)> geometries, int indent)
     {
       var valueString = this.ShowValueInName
         ? this.PreUnits + " " + StringHelper.GetFormattedValue(this.Value, Digits) + " " + this.Units
@@ -520,13 +520,13 @@ namespace Zalbedex.Dashboards
       // The text is centred vertically in the row and raised 0.1 m above the bars. The name is
       // left-aligned and the value right-aligned, each inset 0.5 m from the edges.
       var yAnchorForText = anchor.Y + dashboard._lineHeight * 0.5;
-      var plane = new Plane(
-        new Point3d(anchor.X + 0.5.FromMeter() + (tempOffset > 0 ? tempOffset : 0) +
+      var namePlane = new Plane(
+        new Point3d(anchor.X + 0.5.FromMeter() + (indent > 0 ? indent : 0) +
                     dashboard._frame, yAnchorForText, 0.1.FromMeter()), Vector3d.ZAxis);
       var textEntityLeft = new TextEntity()
       {
         RichText = Name,
-        Plane = plane,
+        Plane = namePlane,
         TextHorizontalAlignment = TextHorizontalAlignment.Left,
         TextVerticalAlignment = TextVerticalAlignment.Middle,
         TextHeight = dashboard._fontSize * 0.7,
@@ -534,15 +534,15 @@ namespace Zalbedex.Dashboards
       };
       
       
-      var plane2 = new Plane(
-        new Point3d(anchor.X - 0.5.FromMeter() + dashboard._frame + dashboard._widthPerColumn - (tempOffset < -1 ? tempOffset : 0),
+      var valuePlane = new Plane(
+        new Point3d(anchor.X - 0.5.FromMeter() + dashboard._frame + dashboard._widthPerColumn - (indent < -1 ? indent : 0),
           yAnchorForText, 0.1.FromMeter()),
         Vector3d.ZAxis);
       
       var textEntityRight = new TextEntity
         {
           RichText = valueString,
-          Plane = plane2,
+          Plane = valuePlane,
           TextHorizontalAlignment = TextHorizontalAlignment.Right,
           TextVerticalAlignment = TextVerticalAlignment.Middle,
           TextHeight = dashboard._fontSize * 0.7,
@@ -561,13 +561,13 @@ namespace Zalbedex.Dashboards
       geometries.Add((textEntityRight, objectAttrs));
     }
 
-    public virtual void DrawBarText(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset)
+    public virtual void DrawBarText(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent)
     {
-      /// SHADOW TEXT
+      // Shadow text
       var shadowColor = Color.FromArgb(100, Color.Black);
-      Color[] _textColors = {shadowColor, shadowColor, shadowColor, shadowColor, this.TextColor};
-      int[] _horOffset = {-1, 1, -1, 1, 0};
-      int[] _verOffset = {1, -1, -1, 1, 0};
+      Color[] textColors = {shadowColor, shadowColor, shadowColor, shadowColor, this.TextColor};
+      int[] horizontalOffsets = {-1, 1, -1, 1, 0};
+      int[] verticalOffsets = {1, -1, -1, 1, 0};
       // firstRound picks how many shadow passes run before the final text pass. White text uses
       // offsets from index 3, one shadow plus the text. Dark text, with an R+G+B sum of 315 or
       // less, starts at 4 and gets no shadow. Other colours get all four shadows.
@@ -593,15 +593,15 @@ namespace Zalbedex.Dashboards
         nameScale = Math.Min(1,
           dashboard._widthPerColumn / (double) (valueWidth + nameWidth + 30));
 
-        for (var i = firstRound; i < _textColors.Length; i++)
+        for (var i = firstRound; i < textColors.Length; i++)
         {
           // The value is right-aligned. Its x is the column width minus the scaled value width,
           // and a negative indent is pushed further right.
-          dp.Draw2dText(valueString, _textColors[i],
-            anchor + new Point2d(_horOffset[i]
+          dp.Draw2dText(valueString, textColors[i],
+            anchor + new Point2d(horizontalOffsets[i]
                                  - 3 + dashboard._frame
-                                 - valueWidth * nameScale + dashboard._widthPerColumn - (tempOffset < -1 ? tempOffset : 0),
-                 (int) (dashboard._lineHeight * 0.5 - dashboard._fontSize * 0.5) + 2 + dashboard._textVerticalOffset + _verOffset[i]),
+                                 - valueWidth * nameScale + dashboard._widthPerColumn - (indent < -1 ? indent : 0),
+                 (int) (dashboard._lineHeight * 0.5 - dashboard._fontSize * 0.5) + 2 + dashboard._textVerticalOffset + verticalOffsets[i]),
             false, (int) (dashboard._fontSize * nameScale), dashboard.FontBar);
         }
       }
@@ -610,11 +610,11 @@ namespace Zalbedex.Dashboards
         nameScale = Math.Min(1, dashboard._widthPerColumn / (double) (nameWidth + 30));
       }
 
-      for (var i = firstRound; i < _textColors.Length; i++)
+      for (var i = firstRound; i < textColors.Length; i++)
       {
-        dp.Draw2dText(Name, _textColors[i],
-          anchor + new Point2d(_horOffset[i] + 3 + (tempOffset > 0 ? tempOffset : 0) + dashboard._frame,
-            (int) (dashboard._lineHeight * 0.5 - dashboard._fontSize * 0.5) + 2 + dashboard._textVerticalOffset + _verOffset[i]),
+        dp.Draw2dText(Name, textColors[i],
+          anchor + new Point2d(horizontalOffsets[i] + 3 + (indent > 0 ? indent : 0) + dashboard._frame,
+            (int) (dashboard._lineHeight * 0.5 - dashboard._fontSize * 0.5) + 2 + dashboard._textVerticalOffset + verticalOffsets[i]),
           false, (int) (dashboard._fontSize * nameScale), dashboard.FontBar);
       }
     }
@@ -628,8 +628,8 @@ namespace Zalbedex.Dashboards
       if (!UpdateBoundingBox()) return;
       // The leader line starts at the right edge of the dashboard and ends at the screen
       // projection of the geometry box centre.
-      var startWorld = new Point2d(anchor.X + dashboard.Width, anchor.Y + dashboard._padding / 2);
-      var start = new Point((int) startWorld.X, (int) startWorld.Y);
+      var startScreen = new Point2d(anchor.X + dashboard.Width, anchor.Y + dashboard._padding / 2);
+      var start = new Point((int) startScreen.X, (int) startScreen.Y);
       RhinoViewport viewport = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport;
       var worldEnd = Boundingbox.Value.Center;
       Point2d clientEnd = viewport.WorldToClient(worldEnd);
@@ -637,12 +637,12 @@ namespace Zalbedex.Dashboards
       dp.Draw2dLine(start, end, Color.Black, 1.5f);
     }
 
-    public virtual void DrawExpandCross(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset, bool isActiveViewport,
+    public virtual void DrawExpandCross(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent, bool isActiveViewport,
       bool isItemHighlighted)
     {
       // The expander sits 5 px × Scale left of the bar, offset by the indent. It is drawn twice,
       // black and then shifted by (-1,-1), to give an outline effect.
-      var expanderLocation = new Point2d(anchor.X - 5 * dashboard.Scale + (tempOffset > 0 ? tempOffset : 0),
+      var expanderLocation = new Point2d(anchor.X - 5 * dashboard.Scale + (indent > 0 ? indent : 0),
         anchor.Y + 8 * dashboard.Scale);
       var expanderSize = (int) (13 * dashboard.Scale);
       if (Children.Count > 0)
@@ -656,7 +656,7 @@ namespace Zalbedex.Dashboards
     }
 
     protected virtual void DrawPinnedMark(in Point2d anchor, Dashboard dashboard, DisplayPipeline dp,
-      in int tempOffset)
+      in int indent)
     {
       if (!dashboard.ShowPinObjects) return;
 
@@ -685,15 +685,14 @@ namespace Zalbedex.Dashboards
       }
 
       // Draw a little point marker in the corner of the DashboardItem
-      var fullWidth = dashboard._widthPerColumn - Math.Abs(tempOffset);
-      var markerCenter = anchor;
+      var fullWidth = dashboard._widthPerColumn - Math.Abs(indent);
       // The 6×6 marker sits 3 px right of the bar end and is centred vertically in the row. It is
       // kept for ContainsPin hit tests.
-      pinObjectRectangle = new Rectangle(
-        (int) (markerCenter.X + (tempOffset > 0 ? tempOffset : 0)) + fullWidth + 3,
-        (int) (markerCenter.Y + (dashboard._lineHeight - 6) * 0.5),
-        6, 6);
-      dp.Draw2dRectangle(pinObjectRectangle, Color.Black, 0, color);
+      PinObjectRectangle = new Rectangle(
+        (int) (anchor.X + (indent > 0 ? indent : 0)) + fullWidth + PIN_MARK_SPACER,
+        (int) (anchor.Y + (dashboard._lineHeight - PIN_MARK_DIM) * 0.5),
+        PIN_MARK_DIM, PIN_MARK_DIM);
+      dp.Draw2dRectangle(PinObjectRectangle, Color.Black, 0, color);
     }
 
     public virtual void DrawRhinoGeometries(DisplayPipeline dp, int currentDepth, int maxDepth)
@@ -745,10 +744,10 @@ namespace Zalbedex.Dashboards
                   // The mesh is welded on a copy so the shaded preview and naked-edge outline use
                   // welded edges without altering the stored mesh. Meshes with vertex colours are
                   // drawn in their own colours instead.
-                  var tempMesh = mesh.Value.DuplicateMesh();
-                  tempMesh.Weld(1);
-                  dp.DrawMeshShaded(tempMesh, dispMaterial);
-                  var edges = tempMesh.GetNakedEdges();
+                  var weldedMesh = mesh.Value.DuplicateMesh();
+                  weldedMesh.Weld(1);
+                  dp.DrawMeshShaded(weldedMesh, dispMaterial);
+                  var edges = weldedMesh.GetNakedEdges();
                   if (edges != null)
                     foreach (var nakedEdge in edges)
                       dp.DrawPolyline(nakedEdge, System.Drawing.Color.Black, 2);
@@ -795,7 +794,7 @@ namespace Zalbedex.Dashboards
     /// Returns a copy whose vertex colour alpha is 255 × (1 - transparency). For example, 0.3 gives
     /// alpha 178. Meshes without vertex colours are copied unchanged.
     /// </summary>
-    public static Mesh? ChangeMeshTransparency(Mesh mesh, in double transparency)
+    public static Mesh ChangeMeshTransparency(Mesh mesh, in double transparency)
     {
       var targetMesh = mesh.DuplicateMesh();
       if (targetMesh == null) return null;
@@ -824,7 +823,7 @@ namespace Zalbedex.Dashboards
       var layerIdx = RhinoDoc.ActiveDoc.Layers.CurrentLayerIndex;
       RhinoDoc.ActiveDoc.Objects.UnselectAll();
       attr ??= new ObjectAttributes() {LayerIndex = layerIdx, ColorSource = ObjectColorSource.ColorFromLayer, Name = this.Name};
-      var attr2 = new ObjectAttributes() {LayerIndex = layerIdx, ColorSource = ObjectColorSource.ColorFromObject, ObjectColor = Color.Black, Name = this.Name + " dot"};
+      var dotAttributes = new ObjectAttributes() {LayerIndex = layerIdx, ColorSource = ObjectColorSource.ColorFromObject, ObjectColor = Color.Black, Name = this.Name + " dot"};
       foreach (var geometry in AssociatedGeometry)
       {
         if (geometry == null || !geometry.IsValid) continue;
@@ -878,7 +877,7 @@ namespace Zalbedex.Dashboards
         SecondaryText = Description,
         FontHeight = 12
       };
-      var id = RhinoDoc.ActiveDoc.Objects.AddTextDot(textDot, attr2);
+      var id = RhinoDoc.ActiveDoc.Objects.AddTextDot(textDot, dotAttributes);
       RhinoDoc.ActiveDoc.Objects.Find(id)?.Select(true);
       RhinoDoc.ActiveDoc.Groups.AddToGroup(group, id);
       RhinoDoc.ActiveDoc.Groups.ChangeGroupName(group, Name);
@@ -915,7 +914,7 @@ namespace Zalbedex.Dashboards
     public virtual void ResetHitRectangle()
     {
       Rectangle = DefaultRectangle;
-      pinObjectRectangle = DefaultRectangle;
+      PinObjectRectangle = DefaultRectangle;
       Children?.ForEach(c =>
       {
         c.ResetHitRectangle();
@@ -929,8 +928,7 @@ namespace Zalbedex.Dashboards
 
     public Dashboard GetOwner()
     {
-      var owner = ownerDashboard;
-      return owner;
+      return ownerDashboard;
     }
 
     public virtual DashboardTarget GetHighlightedTarget(in int mouseX, in int mouseY)
@@ -948,14 +946,14 @@ namespace Zalbedex.Dashboards
     
     public virtual bool Contains(in int mouseX, in int mouseY, out DashboardItem hoveredItem, out DashboardItem selectedItem)
     {
-      var isHovering = this.Rectangle.Contains(mouseX, mouseY) || this.pinObjectRectangle.Contains(mouseX, mouseY);
+      var isHovering = this.Rectangle.Contains(mouseX, mouseY) || this.PinObjectRectangle.Contains(mouseX, mouseY);
       selectedItem = hoveredItem = isHovering ? this : null;
       return isHovering;
     }
 
     public virtual bool ContainsPin(in int mouseX, in int mouseY)
     {
-      return this.pinObjectRectangle.Contains(mouseX, mouseY);
+      return this.PinObjectRectangle.Contains(mouseX, mouseY);
     }
 
     public virtual bool UpdateBoundingBox()
@@ -983,14 +981,14 @@ namespace Zalbedex.Dashboards
 
     public IEnumerable<DashboardItem> GetAll(bool allowParents = true)
     {
-      return this._getAllNested(this, allowParents);
+      return this.GetAllNested(this, allowParents);
     }
     
     /// <summary>
     /// This is a depth-first, pre-order walk that excludes the root. With allowParents false, only
     /// leaves are yielded, but their subtrees are still walked.
     /// </summary>
-    protected IEnumerable<DashboardItem> _getAllNested(DashboardItem item, bool allowParents)
+    protected IEnumerable<DashboardItem> GetAllNested(DashboardItem item, bool allowParents)
     {
       if (item.Children != null)
         foreach (var childItem in item.Children)
@@ -1001,7 +999,7 @@ namespace Zalbedex.Dashboards
               yield return childItem;
             if (childItem.Children.Count > 0)
             {
-              foreach (var subChildItem in this._getAllNested(childItem, allowParents))
+              foreach (var subChildItem in this.GetAllNested(childItem, allowParents))
                 yield return subChildItem;
             }
           }

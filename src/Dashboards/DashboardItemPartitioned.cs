@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Rhino.Display;
-using GsIO = Grasshopper.Instances;
 using Rhino.Geometry;
 using Grasshopper.Kernel.Types;
 
@@ -11,8 +10,8 @@ namespace Zalbedex.Dashboards
 {
     public class DashboardItemPartitioned : DashboardItem
     {
-        private int tempBarWidth = 0;
-        private int horizontalOffset = 0;
+        private int segmentWidth = 0;
+        private int segmentOffset = 0;
 
         public List<DashboardItem> NestedItems { get; set; }
 
@@ -24,7 +23,7 @@ namespace Zalbedex.Dashboards
         {
             HitRectangles?.ForEach(r => r = DefaultRectangle);
             Rectangle = DefaultRectangle;
-            pinObjectRectangle = DefaultRectangle;
+            PinObjectRectangle = DefaultRectangle;
             Children?.ForEach(c => c.ResetHitRectangle());
         }
 
@@ -128,7 +127,7 @@ namespace Zalbedex.Dashboards
                 return true;
             }
 
-            if (pinObjectRectangle.Contains(mouseX, mouseY))
+            if (PinObjectRectangle.Contains(mouseX, mouseY))
             {
                 hoveredItem = this;
                 return true;
@@ -140,7 +139,7 @@ namespace Zalbedex.Dashboards
         /// <summary>
         /// Draws an individual Dashboard item
         /// </summary>
-        public override void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset = 0)
+        public override void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent = 0)
         {
             // The counter is incremented on every call. When the item limit is reached or the next
             // row would come within 30 pixels of the bottom of the active view, drawing moves on
@@ -157,9 +156,9 @@ namespace Zalbedex.Dashboards
                 anchor.Y += dashboard._lineHeight + dashboard._padding;
             }
 
-            int barWidth = dashboard._widthPerColumn - tempOffset;
+            int barWidth = dashboard._widthPerColumn - indent;
 
-            Rectangle = new Rectangle((int)(anchor.X + tempOffset), (int)anchor.Y, barWidth, dashboard._lineHeight);
+            Rectangle = new Rectangle((int)(anchor.X + indent), (int)anchor.Y, barWidth, dashboard._lineHeight);
 
             var mouseCallback = dashboard.MouseCallback;
             bool isInCurrentViewport = dp.Viewport.Name == mouseCallback.HoverViewportName;
@@ -170,13 +169,13 @@ namespace Zalbedex.Dashboards
             if (NestedItems == null) return;
 
             double sum = NestedItems.Where(it => it != null).Select(it => it.Value).Sum();
-            DrawBackgroundRectangle(anchor, dashboard, dp, tempOffset, backgroundColor, barWidth);
+            DrawBackgroundRectangle(anchor, dashboard, dp, indent, backgroundColor, barWidth);
 
             barWidth -= dashboard._frame;
-            horizontalOffset = 0;
+            segmentOffset = 0;
             HitRectangles.Clear();
 
-            double firstPt = anchor.X;
+            double barStartX = anchor.X;
             for (int i = 0; i < NestedItems.Count; i++)
             {
                 if (NestedItems[i] != null)
@@ -187,33 +186,33 @@ namespace Zalbedex.Dashboards
                     // bar. Otherwise it is MaxValue, or for a negative MaxValue the larger of sum
                     // and |MaxValue|. Example: values 2 and 3 with CapMinMax over 100 pixels give
                     // 40 and 60.
-                    tempBarWidth = (int)(NestedItems[i].Value / (!CapMinMax ? (MaxValue < 0) ? Math.Max(sum, Math.Abs(MaxValue)) : MaxValue : sum) * barWidth);
+                    segmentWidth = (int)(NestedItems[i].Value / (!CapMinMax ? (MaxValue < 0) ? Math.Max(sum, Math.Abs(MaxValue)) : MaxValue : sum) * barWidth);
 
                     // Each segment after the first is shifted one pixel and every segment but the
                     // last is one pixel narrower, which leaves a one pixel gap between segments.
                     if (i > 0)
                         anchor.X++;
                     if (i < NestedItems.Count - 1)
-                        tempBarWidth--;
+                        segmentWidth--;
 
                     Color foregroundColor = (isHighlighted && isInCurrentViewport) ? Color.FromArgb(230, 225, 225, 225) : NestedItems[i].Color;
-                    DrawBar(anchor, dashboard, dp, tempOffset, foregroundColor);
+                    DrawBar(anchor, dashboard, dp, indent, foregroundColor);
                 }
             }
             // The per-segment shifts are undone so the text, pin and cross line up with the start
             // of the bar.
-            anchor.X = firstPt;
+            anchor.X = barStartX;
 
-            DrawPinnedMark(anchor, dashboard, dp, tempOffset);
-            DrawBarText(anchor, dashboard, dp, tempOffset);
-            DrawExpandCross(anchor, dashboard, dp, tempOffset, isInCurrentViewport, isSelected);
+            DrawPinnedMark(anchor, dashboard, dp, indent);
+            DrawBarText(anchor, dashboard, dp, indent);
+            DrawExpandCross(anchor, dashboard, dp, indent, isInCurrentViewport, isSelected);
 
             if (ShowChildren)
             {
                 foreach (var item in Children)
                 {
                     if (item != null)
-                        item.DrawItem(ref anchor, dashboard, dp, tempOffset + dashboard.HorizontalOffset);
+                        item.DrawItem(ref anchor, dashboard, dp, indent + dashboard.HorizontalOffset);
                 }
 
                 if (Children.Count > 0)
@@ -228,16 +227,15 @@ namespace Zalbedex.Dashboards
         }
 
         /// <summary>
-        /// Relies on tempBarWidth and horizontalOffset having been set by DrawItem, so it must only
+        /// Relies on segmentWidth and segmentOffset having been set by DrawItem, so it must only
         /// be called from there, in segment order.
         /// </summary>
-        public override void DrawBar(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset, Color foregroundColor)
+        public override void DrawBar(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent, Color foregroundColor)
         {
-            int newBarWidth = tempBarWidth;
-            Rectangle barHitRectangle = new Rectangle((int)(anchor.X + tempOffset + dashboard._frame + horizontalOffset), (int)anchor.Y + dashboard._frame, newBarWidth - dashboard._frame, dashboard._lineHeight - dashboard._frame * 2);
+            Rectangle barHitRectangle = new Rectangle((int)(anchor.X + indent + dashboard._frame + segmentOffset), (int)anchor.Y + dashboard._frame, segmentWidth - dashboard._frame, dashboard._lineHeight - dashboard._frame * 2);
             dp.Draw2dRectangle(barHitRectangle, Color.Black, 0, foregroundColor);
             HitRectangles.Add(barHitRectangle);
-            horizontalOffset += newBarWidth;
+            segmentOffset += segmentWidth;
         }
     }
 }

@@ -25,8 +25,8 @@ namespace Zalbedex.Dashboards
     {
         private List<DashboardItem> _nestedItems;
         public double Thickness;
-        private Plane cPlane;
-        private DashboardCircleDiagram cDiagram;
+        private Plane constructionPlane;
+        private DashboardCircleDiagram circleDiagram;
         private double _fullWidth;
 
         public List<DashboardItem> NestedItems
@@ -76,7 +76,7 @@ namespace Zalbedex.Dashboards
         /// </summary>
         public DashboardItemPie() { }
 
-        public static new DashboardItemPie FromAnother(DashboardItem inheritedItem,
+        public static DashboardItemPie FromAnother(DashboardItem inheritedItem,
         string name = "",
         string description = "",
         double? minValue = null,
@@ -149,16 +149,16 @@ namespace Zalbedex.Dashboards
             return false;
         }
 
-        public override void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset = 0)
+        public override void DrawItem(ref Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent = 0)
         {
             DashboardMouseCallback mouseCallback = dashboard.MouseCallback;
-            var HoveringOverThisDashboard = dp.Viewport.Name == mouseCallback.HoverViewportName;
-            bool IsHoveredItem = dashboard.SelectedItem == this;
+            var isInCurrentViewport = dp.Viewport.Name == mouseCallback.HoverViewportName;
+            bool isSelected = dashboard.SelectedItem == this;
             if (NestedItems == null) { return; }
 
             // Setting FullWidth rebuilds the slice meshes whenever the width changes, so it is
             // assigned before the meshes and text points are read below.
-            FullWidth = (dashboard._widthPerColumn / 2 - tempOffset) * dashboard.Scale;
+            FullWidth = (dashboard._widthPerColumn / 2 - indent) * dashboard.Scale;
             // Height and column width are both set to 1.5 times the column width as it stood
             // before this draw, so _height is assigned before _widthPerColumn grows.
             dashboard._height = (int)(dashboard._widthPerColumn * 1.5);
@@ -166,13 +166,13 @@ namespace Zalbedex.Dashboards
             anchor = new Point2d(anchor.X + FullWidth / 2, anchor.Y + dashboard._lineHeight + dashboard._padding + FullWidth / 2);
 
             var viewport = dp.Viewport;
-            cPlane = viewport.ConstructionPlane();
-            viewport.GetFrustumNearPlane(out Plane camPlane);
+            constructionPlane = viewport.ConstructionPlane();
+            viewport.GetFrustumNearPlane(out Plane nearPlane);
             viewport.GetFrustumFarPlane(out Plane plane);
 
             // The drawing plane sits 10% of the way from the far plane toward the near plane, so
             // the chart lies inside the view frustum and is not clipped.
-            Point3d FarCenterPoint = new Line(plane.Origin, camPlane.Origin).PointAt(0.1);
+            Point3d FarCenterPoint = new Line(plane.Origin, nearPlane.Origin).PointAt(0.1);
             Rectangle r = viewport.Bounds;
             Vector3d v = new Vector3d(anchor.X + FullWidth / 2, anchor.Y + FullWidth / 2, 0);
             plane.Origin = FarCenterPoint;
@@ -199,9 +199,9 @@ namespace Zalbedex.Dashboards
             // diagram units and is never scaled or moved in place.
             DisplayMesh.Clear();
 
-            // The text points are taken from cDiagram, which only UpdateMesh creates, and both
+            // The text points are taken from circleDiagram, which only UpdateMesh creates, and both
             // lists are indexed by the same slice number i.
-            List<Point3d> textPoints = cDiagram.GetTextPoints();
+            List<Point3d> textPoints = circleDiagram.GetTextPoints();
             List<Point2d> translatedPoints = new List<Point2d>();
 
             for (int i = 0; i < DiagramMesh.Count; i++)
@@ -215,15 +215,15 @@ namespace Zalbedex.Dashboards
 
                 textPoints[i].Transform(Transform.Scale(Point3d.Origin, ScaleDown * dashboard.Scale));
                 textPoints[i].Transform(Transform.ChangeBasis(plane, Plane.WorldXY));
-                Point2d tP = new Point2d(textPoints[i].X + v.X, v.Y - textPoints[i].Y);
-                translatedPoints.Add(tP);
+                Point2d labelPoint = new Point2d(textPoints[i].X + v.X, v.Y - textPoints[i].Y);
+                translatedPoints.Add(labelPoint);
             }
 
             // Hit rectangles are rebuilt in NestedItems order, so that Contains can map index i
             // back to NestedItems[i].
             HitRectangles.Clear();
 
-            DrawExpandCross(anchor, dashboard, dp, tempOffset, HoveringOverThisDashboard, IsHoveredItem);
+            DrawExpandCross(anchor, dashboard, dp, indent, isInCurrentViewport, isSelected);
 
             // DisplayMesh, translatedPoints and HitRectangles are indexed in step with
             // NestedItems, so all of them need one entry per nested item.
@@ -231,20 +231,20 @@ namespace Zalbedex.Dashboards
             {
                 var disp = new DisplayMaterial(NestedItems[i].Color);
                 dp.DrawMeshShaded(DisplayMesh[i], disp);
-                DrawText(translatedPoints[i], dashboard, dp, tempOffset, NestedItems[i].Name);
-                var s = dp.Measure2dText(NestedItems[i].Name, translatedPoints[i], true, 0.0, dashboard.FontSize, "Arial Rounded MT Bold");
+                DrawText(translatedPoints[i], dashboard, dp, indent, NestedItems[i].Name);
+                var labelBounds = dp.Measure2dText(NestedItems[i].Name, translatedPoints[i], true, 0.0, dashboard.FontSize, "Arial Rounded MT Bold");
                 // The hit area is three times the measured label in each direction and centred on
                 // it, which gives a larger target than the text alone.
-                var area = new Rectangle(s.X - s.Width, s.Y - dashboard.FontSize, s.Width * 3, dashboard.FontSize * 3);
+                var area = new Rectangle(labelBounds.X - labelBounds.Width, labelBounds.Y - dashboard.FontSize, labelBounds.Width * 3, dashboard.FontSize * 3);
                 HitRectangles.Add(area);
                 
             }
         }
 
-        public virtual void DrawText(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int tempOffset, string text)
+        public virtual void DrawText(Point2d anchor, Dashboard dashboard, DisplayPipeline dp, int indent, string text)
         {
             Color shadow = Color.FromArgb(100, Color.Black);
-            Color[] colors_ =
+            Color[] textColors =
             {
                     shadow,
                     shadow,
@@ -253,29 +253,29 @@ namespace Zalbedex.Dashboards
                     TextColor
                 };
 
-            int[] offx =
+            int[] horizontalOffsets =
             {
                     -1,1,-1,1,0
                 };
 
-            int[] offy =
+            int[] verticalOffsets =
             {
                     1,-1,-1,1,0
                 };
 
-            // k picks how many shadow passes are drawn before the text, as for the bar text: one
+            // firstRound picks how many shadow passes are drawn before the text, as for the bar text: one
             // for white text, none for dark text with an RGB sum of 315 or less, and all four for
             // other colours.
-            int k = TextColor == Color.White ? 3 : (TextColor.R + TextColor.G + TextColor.B <= 315 ? 4 : 0);
+            int firstRound = TextColor == Color.White ? 3 : (TextColor.R + TextColor.G + TextColor.B <= 315 ? 4 : 0);
             // The shadow copies are drawn first, offset diagonally by one pixel, and the real text
             // colour is drawn last so it ends up on top.
-            for (int i = k; i < colors_.Length; i++)
+            for (int i = firstRound; i < textColors.Length; i++)
             {
                 dp.Draw2dText(text,
-                    colors_[i],
+                    textColors[i],
                     anchor +
-                    new Point2d(offx[i] + 3 + tempOffset + dashboard._frame,
-                    (int)(dashboard._lineHeight / 2.0 - dashboard._fontSize / 2.0) + 2 + dashboard._textVerticalOffset + offy[i]),
+                    new Point2d(horizontalOffsets[i] + 3 + indent + dashboard._frame,
+                    (int)(dashboard._lineHeight / 2.0 - dashboard._fontSize / 2.0) + 2 + dashboard._textVerticalOffset + verticalOffsets[i]),
                     true,
                     dashboard._fontSize,
                     dashboard.FontBar);
@@ -300,16 +300,16 @@ namespace Zalbedex.Dashboards
                 // Ring thickness is a seventh of the full width; for example, a width of 140 gives
                 // a ring 20 thick with an outer radius of 70.
                 Thickness = FullWidth / 7;
-                cDiagram = new DashboardCircleDiagram(FullWidth / 2, Thickness, Plane.WorldXY, dbValues);
-                var cPieChart = cDiagram.GetDiagram();
+                circleDiagram = new DashboardCircleDiagram(FullWidth / 2, Thickness, Plane.WorldXY, dbValues);
+                var sectors = circleDiagram.GetDiagram();
 
-                MeshingParameters sp = new MeshingParameters() { MaximumEdgeLength = 0.5.ToMeter(), MinimumEdgeLength = 0.5.ToMeter() };
+                MeshingParameters meshingParameters = new MeshingParameters() { MaximumEdgeLength = 0.5.ToMeter(), MinimumEdgeLength = 0.5.ToMeter() };
                 DiagramMesh.Clear();
-                foreach (var cP in cPieChart)
+                foreach (var sector in sectors)
                 {
                     // Only the first surface of each chart part is meshed, giving exactly one mesh
                     // per value in dbValues.
-                    var mesh = Mesh.CreateFromSurface(cP.Surfaces[0], sp);
+                    var mesh = Mesh.CreateFromSurface(sector.Surfaces[0], meshingParameters);
                     DiagramMesh.Add(mesh);
                 }
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -83,20 +82,20 @@ namespace Zalbedex.Dashboards
 
             // Highlight state is captured before it is reset so the new highlight can be compared
             // with it and a redraw done only on a change.
-            DashboardItem hi = Dashboard.HighlightedItem; // determine if we need to change
-            DashboardTarget ht = Dashboard.HighlightedTarget;
+            DashboardItem previousItem = Dashboard.HighlightedItem; // determine if we need to change
+            DashboardTarget previousTarget = Dashboard.HighlightedTarget;
             // The previous highlight is also checked so that leaving the dashboard clears a stale
             // highlight in the same pass.
-            if (Dashboard.IsMouseInside(Point.X, Point.Y) || hi != null || ht != null)
+            if (Dashboard.IsMouseInside(Point.X, Point.Y) || previousItem != null || previousTarget != null)
             {
                 Dashboard.ResetHighlights();
                 Dashboard.UpdateHighlightedItem(Point.X, Point.Y);
                 
                 // Reference comparison: moving within the same entry or target gives no change and
                 // no redraw.
-                bool newItem = Dashboard.HighlightedItem != hi || Dashboard.HighlightedTarget != ht;
+                bool highlightChanged = Dashboard.HighlightedItem != previousItem || Dashboard.HighlightedTarget != previousTarget;
 
-                if (newItem)
+                if (highlightChanged)
                 {
                     Doc.Views.Redraw();// only redraw when we have to
 
@@ -148,7 +147,7 @@ namespace Zalbedex.Dashboards
 
 
 
-                    ((CancelEventArgs)e).Cancel = true;
+                    e.Cancel = true;
 
                     //left click
 
@@ -173,7 +172,7 @@ namespace Zalbedex.Dashboards
                         // and only when the selected entry is the first (root) item.
                         if (Config.IsLINK() && dbRoot is not null && (Dashboard.SelectedItem is not null && Dashboard.SelectedItem == dbRoot))
                         {
-                            var pp = new ToolStripMenuItem("Logo...")
+                            var logoMenu = new ToolStripMenuItem("Logo...")
                             {
                                 ToolTipText = "Logo"
 
@@ -190,7 +189,7 @@ namespace Zalbedex.Dashboards
                             black.Click += (s, ev) => { SetLogo(Dashboard.LogoDisplay.Black); };
                             
                             
-                            pp.DropDownItems.AddRange(
+                            logoMenu.DropDownItems.AddRange(
                                 new ToolStripDropDownItem[]
                                 {
                                     none,
@@ -199,10 +198,10 @@ namespace Zalbedex.Dashboards
                                 });
 
 
-                            pp.ToolTipText = "Logo";
-                            cm.Items.Add(pp);
+                            logoMenu.ToolTipText = "Logo";
+                            cm.Items.Add(logoMenu);
                             
-                            var dc = new ToolStripMenuItem("DrawChannel...")
+                            var drawChannelMenu = new ToolStripMenuItem("DrawChannel...")
 
                             {
                                 ToolTipText = "Sometimes colors are tweaked a bit. if your legend looks off, you might try changing this"
@@ -228,24 +227,24 @@ namespace Zalbedex.Dashboards
                             foreground.Click += (s, ev) => { SetOverlay(Dashboard.DrawChannel.Foreground); };
                            
                             
-                            dc.DropDownItems.AddRange(
+                            drawChannelMenu.DropDownItems.AddRange(
                                 new ToolStripDropDownItem[]
                                 {
                                     auto,
                                     overlay,
                                     foreground
                                 });
-                            cm.Items.Add(dc);
+                            cm.Items.Add(drawChannelMenu);
 
                         }
                         if (Component != null)
                         {
-                            var gh = new ToolStripMenuItem("Hide entire dashboard")
+                            var hideItem = new ToolStripMenuItem("Hide entire dashboard")
                             {
                                 ToolTipText = "Hides the relevant grasshopper component"
                             };
-                            gh.Click += menuHideGH_OnClick;
-                            cm.Items.Add(gh);
+                            hideItem.Click += menuHideGH_OnClick;
+                            cm.Items.Add(hideItem);
                             cm.Items.Add(new ToolStripSeparator());
                         }
 
@@ -256,19 +255,19 @@ namespace Zalbedex.Dashboards
                                     i.AssociatedGeometry != null && i.AssociatedGeometry.Count > 0 &&
                                     !i.PinnedPreview))
                             {
-                                var pinall = new ToolStripMenuItem("Turn on all nested pinning");
-                                pinall.Image = Resources.Icons.Unpin;
-                                pinall.Click += menuPinAllNested_OnClick;
-                                cm.Items.Add(pinall);
+                                var pinAll = new ToolStripMenuItem("Turn on all nested pinning");
+                                pinAll.Image = Resources.Icons.Unpin;
+                                pinAll.Click += menuPinAllNested_OnClick;
+                                cm.Items.Add(pinAll);
                             }
 
                         if (Dashboard.SelectedItem.Children.Count > 0 &&
                             Dashboard.SelectedItem.HasNestedPins())
                         {
-                            var unpinal = new ToolStripMenuItem("Turn off all nested pinning");
-                            unpinal.Image = Resources.Icons.Pin;
-                            unpinal.Click += menuUnpinAllNested_OnClick;
-                            cm.Items.Add(unpinal);
+                            var unpinAll = new ToolStripMenuItem("Turn off all nested pinning");
+                            unpinAll.Image = Resources.Icons.Pin;
+                            unpinAll.Click += menuUnpinAllNested_OnClick;
+                            cm.Items.Add(unpinAll);
                         }
 
                         // Zoom is offered for either linked Rhino objects or preview geometry;
@@ -278,11 +277,11 @@ namespace Zalbedex.Dashboards
                             Dashboard.SelectedItem.AssociatedGeometry.Count > 0)
 
                         {
-                            var zoodiaks = new ToolStripMenuItem("Zoom in viewport");
-                            zoodiaks.Image = Resources.Icons.zoom;
-                            zoodiaks.Click += menuZoom_OnClick;
+                            var zoomItem = new ToolStripMenuItem("Zoom in viewport");
+                            zoomItem.Image = Resources.Icons.zoom;
+                            zoomItem.Click += menuZoom_OnClick;
 
-                            cm.Items.Add(zoodiaks);
+                            cm.Items.Add(zoomItem);
                         }
 
                         if (Dashboard.HighlightedItem.RhinoGuids != null &&
@@ -306,18 +305,18 @@ namespace Zalbedex.Dashboards
 
                         // The submenu is filled first and only added to the menu if it ended up
                         // with entries.
-                        var exp = new ToolStripMenuItem("Expand/Collapse...");
+                        var expandMenu = new ToolStripMenuItem("Expand/Collapse...");
                         cm.Items.Add(new ToolStripSeparator());
                         if (Dashboard.SelectedItem.Children.Count > 0)
                         {
 
                             var expAllNest = new ToolStripMenuItem("Expand all nested");
                             expAllNest.Click += menuExpandAllNested_OnClick;
-                            exp.DropDownItems.Add(expAllNest);
+                            expandMenu.DropDownItems.Add(expAllNest);
 
                             var collAllNest = new ToolStripMenuItem("Collapse all nested");
                             collAllNest.Click += menuCollapseAllNested_OnClick;
-                            exp.DropDownItems.Add(collAllNest);
+                            expandMenu.DropDownItems.Add(collAllNest);
                                
                         }
 
@@ -326,21 +325,21 @@ namespace Zalbedex.Dashboards
                         {
                             // Separators are added only between groups, never before the first
                             // group.
-                            if (exp.DropDownItems.Count > 0)
-                                exp.DropDownItems.Add(new ToolStripSeparator());
+                            if (expandMenu.DropDownItems.Count > 0)
+                                expandMenu.DropDownItems.Add(new ToolStripSeparator());
 
                             var coll = new ToolStripMenuItem("Collapse children");
                             coll.Click += menuCollapseChildren_OnClick;
-                            exp.DropDownItems.Add(coll);
+                            expandMenu.DropDownItems.Add(coll);
 
                             var expch = new ToolStripMenuItem("Expand children");
-                            expch.Click += menuExpandChilren_OnClick;
-                            exp.DropDownItems.Add(expch);
+                            expch.Click += menuExpandChildren_OnClick;
+                            expandMenu.DropDownItems.Add(expch);
 
                             var expchsib = new ToolStripMenuItem("Expand children of siblings")
                             {ToolTipText = "Was Cousins?"};
                             expchsib.Click += menuExpandChildrenOfSiblings_OnClick;
-                            exp.DropDownItems.Add(expchsib);
+                            expandMenu.DropDownItems.Add(expchsib);
 
 
                         }
@@ -348,11 +347,11 @@ namespace Zalbedex.Dashboards
                         if (Dashboard.SelectedItem.GetSiblings(false).Any(di =>
                                 !di.ShowChildren && di.Children is not null && di.Children.Count > 0))
                         {
-                            if (exp.DropDownItems.Count > 0)
-                                exp.DropDownItems.Add(new ToolStripSeparator());
+                            if (expandMenu.DropDownItems.Count > 0)
+                                expandMenu.DropDownItems.Add(new ToolStripSeparator());
                             var expsib = new ToolStripMenuItem("Expand this and siblings");
                             expsib.Click += menuExpandSiblings_OnClick;
-                            exp.DropDownItems.Add(expsib);
+                            expandMenu.DropDownItems.Add(expsib);
                         }
 
 
@@ -361,17 +360,17 @@ namespace Zalbedex.Dashboards
                         {
                             // This group also checks the last entry so two separators never sit
                             // next to each other when both sibling groups appear.
-                            if (exp.DropDownItems.Count > 0 &&
-                                exp.DropDownItems[exp.DropDownItems.Count - 1].GetType() !=
+                            if (expandMenu.DropDownItems.Count > 0 &&
+                                expandMenu.DropDownItems[expandMenu.DropDownItems.Count - 1].GetType() !=
                                 typeof(ToolStripSeparator))
-                                exp.DropDownItems.Add(new ToolStripSeparator());
+                                expandMenu.DropDownItems.Add(new ToolStripSeparator());
                             var unexpsib = new ToolStripMenuItem("Collapse this and siblings");
                             unexpsib.Click += menuCollapseSiblings_OnClick;
-                            exp.DropDownItems.Add(unexpsib);
+                            expandMenu.DropDownItems.Add(unexpsib);
                         }
 
-                        if (exp.DropDownItems.Count > 0)
-                            cm.Items.Add(exp);
+                        if (expandMenu.DropDownItems.Count > 0)
+                            cm.Items.Add(expandMenu);
 
                         if (Dashboard.HighlightedItem.Component != null)
                         {
@@ -403,8 +402,8 @@ namespace Zalbedex.Dashboards
                                 if (item.Key.EndsWith("_ON"))
                                 {
                                     // Removes the three-character "_ON" suffix.
-                                    string firstName = item.Key.Substring(0, item.Key.Length - 3);
-                                    var currentDropDownItem = new ToolStripMenuItem(firstName);
+                                    string settingName = item.Key.Substring(0, item.Key.Length - 3);
+                                    var currentDropDownItem = new ToolStripMenuItem(settingName);
 
                                     var trueMenuItem = new ToolStripMenuItem("True");
                                     trueMenuItem.Click += (s, ev) =>
@@ -415,14 +414,14 @@ namespace Zalbedex.Dashboards
                                     currentDropDownItem.DropDownItems.Add(trueMenuItem);
 
                                     if (Dashboard.HighlightedItem.RightClickMenuItems.Any(i =>
-                                            i.Key == firstName + "_OFF"))
+                                            i.Key == settingName + "_OFF"))
                                     {
-                                        var item2 = Dashboard.HighlightedItem.RightClickMenuItems.First(i =>
-                                            i.Key == firstName + "_OFF");
+                                        var offEntry = Dashboard.HighlightedItem.RightClickMenuItems.First(i =>
+                                            i.Key == settingName + "_OFF");
                                         var falseMenuItem = new ToolStripMenuItem("False");
                                         falseMenuItem.Click += (s, ev) =>
                                         {
-                                            item2.Value.Invoke(item2.Value,
+                                            offEntry.Value.Invoke(offEntry.Value,
                                                 new DashboardItem.DashboardItemEventArgs(Dashboard.HighlightedItem));
                                         };
 
@@ -546,7 +545,7 @@ namespace Zalbedex.Dashboards
                 Doc.Views.ActiveView.Redraw();
         }
 
-        public void menuExpandChilren_OnClick(object sender, EventArgs e)
+        public void menuExpandChildren_OnClick(object sender, EventArgs e)
         {
             Dashboard.SelectedItem?.ExpandChildren();
             if (Dashboard.ShowAllViewPorts)
@@ -604,7 +603,7 @@ namespace Zalbedex.Dashboards
             {
                 if (Dashboard.IsMouseInside(e.ViewportPoint.X, e.ViewportPoint.Y))
                 {
-                    ((CancelEventArgs)e).Cancel = true;
+                    e.Cancel = true;
                     if (Dashboard.SelectedItem != null)
                     {
                         Dashboard.SelectedItem.ShowChildren = !Dashboard.SelectedItem.ShowChildren;

@@ -135,9 +135,9 @@ namespace Zalbedex.Dashboards
 
                         // 3D text draws itself and has to be checked before the generic geometry
                         // branches.
-                        if (goo is Dashboard3dText DatextGoo)
+                        if (goo is Dashboard3dText textGoo)
                         {
-                            DatextGoo.Draw(args.Display);
+                            textGoo.Draw(args.Display);
                             continue;
                         }
 
@@ -199,7 +199,7 @@ namespace Zalbedex.Dashboards
 
                         // Any other geometry is drawn only if it can be cast to a document object;
                         // otherwise it is skipped without notice.
-                        if (((IGH_Goo)goo).CastTo(out RhinoObject rhinoObject))
+                        if (goo.CastTo(out RhinoObject rhinoObject))
                             args.Display.DrawObject(rhinoObject);
                     }
                 }
@@ -231,18 +231,18 @@ namespace Zalbedex.Dashboards
                     displayMaterial.Shine = 0.3;
                     displayMaterial.Transparency = item.MeshTransparencyOverride ?? 0.3;
 
-                    foreach (var IGHgoo in item.AssociatedGeometry)
+                    foreach (var goo in item.AssociatedGeometry)
                     {
-                        if (IGHgoo is null)
+                        if (goo is null)
                             continue;
 
-                        if (IGHgoo is GH_Brep brepGoo)
+                        if (goo is GH_Brep brepGoo)
                         {
                             args.Display.DrawBrepWires(brepGoo.Value, wireColor, -1);
                             continue;
                         }
 
-                        if (IGHgoo is GH_Mesh meshGoo)
+                        if (goo is GH_Mesh meshGoo)
                         {
                             args.Display.DrawMeshWires(meshGoo.Value, wireColor);
                             Polyline[] polylines = meshGoo.Value.GetNakedEdges();
@@ -258,31 +258,31 @@ namespace Zalbedex.Dashboards
                             continue;
                         }
 
-                        if (IGHgoo is GH_Curve curveGoo)
+                        if (goo is GH_Curve curveGoo)
                         {
                             args.Display.DrawCurve(curveGoo.Value, wireColor, 2);
                             continue;
                         }
 
-                        if (IGHgoo is GH_Point pointGoo)
+                        if (goo is GH_Point pointGoo)
                         {
                             args.Display.DrawPoint(pointGoo.Value);
                             continue;
                         }
 
-                        if (IGHgoo is GH_Line lineGoo)
+                        if (goo is GH_Line lineGoo)
                         {
                             args.Display.DrawLine(lineGoo.Value, wireColor, 2);
                             continue;
                         }
 
-                        if (IGHgoo is GH_Surface surfGoo)
+                        if (goo is GH_Surface surfGoo)
                         {
                             args.Display.DrawBrepWires(surfGoo.Value, wireColor);
                             continue;
                         }
 
-                        if (((IGH_Goo)IGHgoo).CastTo(out RhinoObject rhinoObject))
+                        if (goo.CastTo(out RhinoObject rhinoObject))
                             args.Display.DrawObject(rhinoObject);
                     }
                 }
