@@ -7,7 +7,6 @@ using System.Linq;
 
 using Zalbedex.Dashboards;
 using Zalbedex.Helpers.Basic;
-using Guid = System.Guid;
 
 namespace Zalbedex.Components.Obsolete
 {
@@ -64,15 +63,15 @@ namespace Zalbedex.Components.Obsolete
             var svi = pManager.AddBooleanParameter("_showValues", "_showValues", "Append \"155m2\" to the name to show values", GH_ParamAccess.item, false);
             pManager[svi].Optional = true;
 
-            var sti2 = pManager.AddGenericParameter("_Inherit Item", "_Inherit item", "Use this to input a dashboard item from simulations.\nWe will use default values from the inherited item and overrule with values from this component.", GH_ParamAccess.item);
-            pManager[sti2].Optional = true;
+            var inheritIndex = pManager.AddGenericParameter("_Inherit Item", "_Inherit item", "Use this to input a dashboard item from simulations.\nWe will use default values from the inherited item and overrule with values from this component.", GH_ParamAccess.item);
+            pManager[inheritIndex].Optional = true;
 
 
             // -1 is the marker for "no override"; it is turned into null later.
             var ti = pManager.AddNumberParameter("_Mesh Transparency", "_Mesh Transparency", "Input [0 - 1] transparency override for the preview mesh.", GH_ParamAccess.item, -1);
             pManager[ti].Optional = true;
 
-            var ai = pManager.AddGeometryParameter("_Associated Geo", "_Geo", "associated geometry to highlight/select when mouse over.\n" +
+            pManager.AddGeometryParameter("_Associated Geo", "_Geo", "associated geometry to highlight/select when mouse over.\n" +
                 "A colored mesh will show vertex colors.\nOther meshes will inherit color from component\nIf you like you can apply vertex alphas to control transparency. Otherwise use the mesh transparency input to override all vertex alphas.\nMeshes with no colorvertices will be shown with edges and meshes with colorvertices will be shown without edges.\n(This might be subject to change in an update)", GH_ParamAccess.list);
             
             // Makes every input optional, including the geometry input, which is not marked above.
@@ -144,12 +143,12 @@ namespace Zalbedex.Components.Obsolete
                 {
                     duplicateItems.Add(subTarget.Parent?.Name + " -> " + subTarget.Name);
                 }
-                foreach (var second in subTarget.GetAll())
+                foreach (var descendant in subTarget.GetAll())
                 {
-                    var added = subTargetDistinct.Add(second);
+                    var added = subTargetDistinct.Add(descendant);
                     if (!added)
                     {
-                        duplicateItems.Add(subTarget.Parent?.Name + " -> " + subTarget.Name + "-> " + second.Name);
+                        duplicateItems.Add(subTarget.Parent?.Name + " -> " + subTarget.Name + "-> " + descendant.Name);
                     }
                 }
             }

@@ -103,7 +103,7 @@ namespace Zalbedex.Components.Obsolete
 			List<DashboardItem> elements = new();
 			DA.GetDataList(7, elements);
 			// Null entries in the sub-item list are dropped, so they never become children.
-			elements = elements.Where((DashboardItem c) => c != null).ToList();
+			elements = elements.Where(c => c != null).ToList();
 
 
 			bool showChildren = false;
@@ -118,13 +118,13 @@ namespace Zalbedex.Components.Obsolete
 			int digits = 1;
 			DA.GetData(11, ref digits);
 
-			DashboardItem di = null;
-			DA.GetData(12, ref di);
+			DashboardItem inheritedItem = null;
+			DA.GetData(12, ref inheritedItem);
 
 			// With no inherited item, a name is required. Value -1337 is the registered default
 			// and means no value was supplied. Without a name, this returns before any output is
 			// set.
-			if (di == null && string.IsNullOrEmpty(name))
+			if (inheritedItem == null && string.IsNullOrEmpty(name))
 			{
 				if (string.IsNullOrEmpty(name))
 				{
@@ -143,9 +143,9 @@ namespace Zalbedex.Components.Obsolete
 			}
 
 			// An inherited item fills in the value only when none was supplied here.
-			if (di != null && value == -1337.0)
+			if (inheritedItem != null && value == -1337.0)
 			{
-				value = di.Value;
+				value = inheritedItem.Value;
 			}
 
 			// Any value still unset becomes 0, so -1337 never reaches the item.
@@ -159,7 +159,7 @@ namespace Zalbedex.Components.Obsolete
 
 			// ReferenceID is the id of the Rhino object behind each geometry input. It is used to
 			// highlight or select that object. A null entry gets Guid.Empty.
-			List<Guid> guids = geoObjs.Select((Grasshopper.Kernel.Types.IGH_GeometricGoo g) => g?.ReferenceID ?? default(Guid)).ToList();
+			List<Guid> guids = geoObjs.Select(g => g?.ReferenceID ?? default(Guid)).ToList();
 
 			DashboardItem dashboardItem = new(name, description, minValue, maxValue, value, true, color, textColor, 0, "", null, null, true, null, null, null)
 			{
@@ -172,11 +172,11 @@ namespace Zalbedex.Components.Obsolete
 				Component = this
 			};
 
-			if (di != null)
+			if (inheritedItem != null)
 			{
 				// With an inherited item, the result is rebuilt from it and the local inputs.
 				// Component is set again afterwards because the rebuilt item is a new object.
-				dashboardItem = DashboardItem.FromAnother(di, name, description, minValue, maxValue, value, null, color, textColor, 0, null, geoObjs, guids, true, null, null, null, null, "", units);
+				dashboardItem = DashboardItem.FromAnother(inheritedItem, name, description, minValue, maxValue, value, null, color, textColor, 0, null, geoObjs, guids, true, null, null, null, null, "", units);
 				if (targets.Count > 0) dashboardItem.Targets = targets;
 				dashboardItem.Component = this;
 			}

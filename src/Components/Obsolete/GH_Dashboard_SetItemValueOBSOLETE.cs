@@ -4,7 +4,6 @@ using System;
 using System.Drawing;
 using Zalbedex.Dashboards;
 using Zalbedex.Helpers.Basic;
-using Guid = System.Guid;
 
 namespace Zalbedex.Components.Obsolete
 {

@@ -39,25 +39,25 @@ namespace Zalbedex.Components._6_Dashboard
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
-            var param = pManager.AddTextParameter("Name", "Name", "Name, this is the text that will be displayed.", GH_ParamAccess.item, "");
-            param = pManager.AddTextParameter("_Description", "Description", "Description, this text will be displayed on mouse over", GH_ParamAccess.item, "");
-            param = pManager.AddNumberParameter("Value", "Value", "Value", GH_ParamAccess.item, -01337);
-            param = pManager.AddNumberParameter("_MinValue", "_MinValue", "MinValue, default is 0", GH_ParamAccess.item, 0);
-            param = pManager.AddNumberParameter("_MaxValue", "_MaxValue", "MaxValue, default is 100", GH_ParamAccess.item, 100);
-            param = pManager.AddColourParameter("_Color", "_Color", "Color. Alpha is used.", GH_ParamAccess.item, Color.Empty);
-            param = pManager.AddColourParameter("_TextColor", "_TextColor", "TextColor. Alpha is not used.", GH_ParamAccess.item);
-            param = pManager.AddParameter(new GH_DashboardItemParam(), "_Sub items", "_Sub items", "Sub items, input items here to nest them into the collapsable structure.", GH_ParamAccess.list);
-            param = pManager.AddBooleanParameter("_Show sub", "_Show sub", "Determines whether to collabse the subtargets by default", GH_ParamAccess.item, true);
-            param = pManager.AddGenericParameter("_Targets", "_Targets", "Targets", GH_ParamAccess.list);
-            param = pManager.AddTextParameter("_units", "_units", "units to show on mouse over etc", GH_ParamAccess.item, "");
-            param = pManager.AddTextParameter("_preUnits", "_preUnits", "item to show before units, on mouse over etc\nCould be 'area' so the output became:\n'building 1    area: 4m2'", GH_ParamAccess.item, "");
-            param = pManager.AddIntegerParameter("_decimals", "_decimals", "accuracy in decimals.  type 3 for 0.000, and -4 for 10000", GH_ParamAccess.item, 1);
-            param = pManager.AddBooleanParameter("_showValues", "_showValues", "Append \"155m2\" to the name to show values", GH_ParamAccess.item, false);
-            param = pManager.AddGenericParameter("_Inherit Item", "_Inherit item", "Use this to input a dashboard item from simulations.\nWe will use default values from the inherited item and overrule with values from this component.", GH_ParamAccess.item);
-            param = pManager.AddNumberParameter("_Mesh Transparency", "_Mesh Transparency", "Input [0 - 1] transparency override for the preview mesh.", GH_ParamAccess.item, -1);
-            param = pManager.AddIntegerParameter("_Show Child Geometries", "_Show Child Geometries", "On mouse over, automatically also show the geometries of nested items? Default is 0 (false). Input 2 for 2 levels, 3 for 3 levels of nesting..", GH_ParamAccess.item, 0);
-            param = pManager.AddGeometryParameter("_Associated Geo", "_Geo", "associated geometry to highlight/select when mouse over.\nA colored mesh will show vertex colors.\nOther meshes will inherit color from component\nIf you like you can apply vertex alphas to control transparency. Otherwise use the mesh transparency input to override all vertex alphas.\nMeshes with no colorvertices will be shown with edges and meshes with colorvertices will be shown without edges.\n(This might be subject to change in an update)", GH_ParamAccess.list);
-            param = pManager.AddBooleanParameter("_pinPreview", "_pinPreview", "pin the preview to the active 3d viewport", GH_ParamAccess.item, false);
+            pManager.AddTextParameter("Name", "Name", "Name, this is the text that will be displayed.", GH_ParamAccess.item, "");
+            pManager.AddTextParameter("_Description", "Description", "Description, this text will be displayed on mouse over", GH_ParamAccess.item, "");
+            pManager.AddNumberParameter("Value", "Value", "Value", GH_ParamAccess.item, -1337);
+            pManager.AddNumberParameter("_MinValue", "_MinValue", "MinValue, default is 0", GH_ParamAccess.item, 0);
+            pManager.AddNumberParameter("_MaxValue", "_MaxValue", "MaxValue, default is 100", GH_ParamAccess.item, 100);
+            pManager.AddColourParameter("_Color", "_Color", "Color. Alpha is used.", GH_ParamAccess.item, Color.Empty);
+            pManager.AddColourParameter("_TextColor", "_TextColor", "TextColor. Alpha is not used.", GH_ParamAccess.item);
+            pManager.AddParameter(new GH_DashboardItemParam(), "_Sub items", "_Sub items", "Sub items, input items here to nest them into the collapsable structure.", GH_ParamAccess.list);
+            pManager.AddBooleanParameter("_Show sub", "_Show sub", "Determines whether to collabse the subtargets by default", GH_ParamAccess.item, true);
+            pManager.AddGenericParameter("_Targets", "_Targets", "Targets", GH_ParamAccess.list);
+            pManager.AddTextParameter("_units", "_units", "units to show on mouse over etc", GH_ParamAccess.item, "");
+            pManager.AddTextParameter("_preUnits", "_preUnits", "item to show before units, on mouse over etc\nCould be 'area' so the output became:\n'building 1    area: 4m2'", GH_ParamAccess.item, "");
+            pManager.AddIntegerParameter("_decimals", "_decimals", "accuracy in decimals.  type 3 for 0.000, and -4 for 10000", GH_ParamAccess.item, 1);
+            pManager.AddBooleanParameter("_showValues", "_showValues", "Append \"155m2\" to the name to show values", GH_ParamAccess.item, false);
+            pManager.AddGenericParameter("_Inherit Item", "_Inherit item", "Use this to input a dashboard item from simulations.\nWe will use default values from the inherited item and overrule with values from this component.", GH_ParamAccess.item);
+            pManager.AddNumberParameter("_Mesh Transparency", "_Mesh Transparency", "Input [0 - 1] transparency override for the preview mesh.", GH_ParamAccess.item, -1);
+            pManager.AddIntegerParameter("_Show Child Geometries", "_Show Child Geometries", "On mouse over, automatically also show the geometries of nested items? Default is 0 (false). Input 2 for 2 levels, 3 for 3 levels of nesting..", GH_ParamAccess.item, 0);
+            pManager.AddGeometryParameter("_Associated Geo", "_Geo", "associated geometry to highlight/select when mouse over.\nA colored mesh will show vertex colors.\nOther meshes will inherit color from component\nIf you like you can apply vertex alphas to control transparency. Otherwise use the mesh transparency input to override all vertex alphas.\nMeshes with no colorvertices will be shown with edges and meshes with colorvertices will be shown without edges.\n(This might be subject to change in an update)", GH_ParamAccess.list);
+            pManager.AddBooleanParameter("_pinPreview", "_pinPreview", "pin the preview to the active 3d viewport", GH_ParamAccess.item, false);
             // Every input is optional, so missing data never blocks a solve; the checks further
             // down decide what is really required.
             for (int i = 0; i < pManager.ParamCount; i++)
@@ -68,7 +68,7 @@ namespace Zalbedex.Components._6_Dashboard
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
-            var param = pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
+            pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
         }
 
         public override void AddedToDocument(GH_Document document)
@@ -136,12 +136,12 @@ namespace Zalbedex.Components._6_Dashboard
                     existingItemNames.Add($"{subTarget.Parent?.Name} -> {subTarget.Name}");
                 }
 
-                foreach (var deSub in subTarget.GetAll())
+                foreach (var descendant in subTarget.GetAll())
                 {
-                    if (deSub == null) continue;
-                    if (!guard.Add(deSub))
+                    if (descendant == null) continue;
+                    if (!guard.Add(descendant))
                     {
-                        existingItemNames.Add($"{subTarget.Parent?.Name} -> {subTarget.Name}-> {deSub.Name}");
+                        existingItemNames.Add($"{subTarget.Parent?.Name} -> {subTarget.Name}-> {descendant.Name}");
                     }
                 }
             }
@@ -185,21 +185,21 @@ namespace Zalbedex.Components._6_Dashboard
             if (inherit == null && string.IsNullOrEmpty(name))
             {
                 if (string.IsNullOrEmpty(name)) this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input Parameter Name failed to collect data");
-                if (value == -01337) this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input Parameter Value failed to collect data");
-                if (string.IsNullOrEmpty(name) || value == -01337) return;
+                if (value == -1337) this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input Parameter Value failed to collect data");
+                if (string.IsNullOrEmpty(name) || value == -1337) return;
             }
 
             // -1337 means no value was given; an inherited item's value then takes its place.
-            if (inherit != null && value == -01337)
+            if (inherit != null && value == -1337)
             {
                 value = inherit.Value;
             }
 
             // Any remaining sentinel becomes 0, so an item inheriting nothing but named still gets
             // built.
-            if (value == -01337)
+            if (value == -1337)
             {
-                value = 00;
+                value = 0;
             }
 
             double? meshTransparency = -1;
@@ -213,14 +213,14 @@ namespace Zalbedex.Components._6_Dashboard
 
             var previewDepth = GhDataAccessHelper.Fetch<int>(DA, this, 16);
 
-            List<IGH_GeometricGoo> meshes = new List<IGH_GeometricGoo>();
-            DA.GetDataList(17, meshes);
+            List<IGH_GeometricGoo> associatedGeometry = new List<IGH_GeometricGoo>();
+            DA.GetDataList(17, associatedGeometry);
 
             bool pinPreview = false;
             DA.GetData(18, ref pinPreview);
             // Keeps the Rhino object IDs of the non-null geometries, so referenced geometry can be
             // found again on mouse-over.
-            var unique_guids = meshes
+            var rhinoGuids = associatedGeometry
                 .Where(g => g != null)
                 .Select(g => g.ReferenceID)
                 .ToList();
@@ -239,14 +239,14 @@ namespace Zalbedex.Components._6_Dashboard
                     showOnRegularTarget: true,
                     rightClickEvents: null,
                     subTransparency: meshTransparency,
-                    highlightMesh: meshes)
+                    highlightMesh: associatedGeometry)
             {
                 Targets = targets,
                 ShowChildren = showChildren,
                 Units = units,
                 PreUnits = preUnits,
                 Digits = digits,
-                RhinoGuids = unique_guids,
+                RhinoGuids = rhinoGuids,
                 Component = this,
                 ShowValueInName = show,
                 PreviewNestedGeometriesDepth = previewDepth,
@@ -260,8 +260,8 @@ namespace Zalbedex.Components._6_Dashboard
                 item = DashboardItem.FromAnother(
                     inherit,
                     name, description, minValue, maxValue, value,
-                    null, color, textColor, 0, null, meshes,
-                    unique_guids, true, meshTransparency,
+                    null, color, textColor, 0, null, associatedGeometry,
+                    rhinoGuids, true, meshTransparency,
                     null, null, null,
                     preUnits, units);
                 if (targets.Count > 0) item.Targets = targets;
@@ -303,7 +303,7 @@ namespace Zalbedex.Components._6_Dashboard
             // The export gets the items list as it stands when clicked, which is the last
             // solution's items.
             item.Click += (s, ev) => DashboardExport.ExportDashboardItemDialog(allItems);
-            item.Image = (Image)(Icons.Save);
+            item.Image = Icons.Save;
             menu.Items.Add(item);
             base.AppendAdditionalMenuItems(menu);
         }

@@ -31,7 +31,7 @@ namespace Zalbedex.Components._6_Dashboard
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
-            var param = pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
+            pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
         }
 
         protected override void SolveInstance(IGH_DataAccess DA)

@@ -32,7 +32,7 @@ namespace Zalbedex.Components._6_Dashboard
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
-            var param = pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
+            pManager.AddGenericParameter("DashboardItem", "DashboardItem", "DashboardItem", GH_ParamAccess.item);
         }
 
         protected override void SolveInstance(IGH_DataAccess DA)
@@ -45,14 +45,14 @@ namespace Zalbedex.Components._6_Dashboard
             List<DashboardItem> subtargets = new List<DashboardItem>();
             DA.GetDataList(1, subtargets);
             
-            var partitioned = DashboardItemPie.FromAnother(inherit);
+            var pie = DashboardItemPie.FromAnother(inherit);
             // The inherited item's own children are carried over, while the pie's sub-items are
             // stored apart in NestedItems.
-            partitioned.Children = inherit.Children; // Feed along the nested children
-            partitioned.NestedItems = subtargets;
-            partitioned.Component = this;
+            pie.Children = inherit.Children; // Feed along the nested children
+            pie.NestedItems = subtargets;
+            pie.Component = this;
 
-            DA.SetData(0, partitioned);
+            DA.SetData(0, pie);
        
         }
 

@@ -60,7 +60,7 @@ namespace Zalbedex.Components._6_Dashboard
             }
             else
             {
-                Message = $"Multiple items...";
+                Message = "Multiple items...";
             }
         }
 

@@ -42,20 +42,18 @@ namespace Zalbedex.Components._6_Dashboard
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            GH_Structure<DashboardItem> itemTree = new GH_Structure<DashboardItem>();
+            GH_Structure<DashboardItem> itemTree = GhDataAccessHelper.FetchTree<DashboardItem>(DA, this, 0);
             GH_Structure<GH_Boolean> outTree = new GH_Structure<GH_Boolean>();
-
-            itemTree = GhDataAccessHelper.FetchTree<DashboardItem>(DA, this, 0);
 
             string title = GhDataAccessHelper.Fetch<string>(DA, this, 1);
             
             for (int i = 0; i < itemTree.Branches.Count; i++)
             {
                 var path = new Grasshopper.Kernel.Data.GH_Path(itemTree.get_Path(i));
-                var item = itemTree.Branches[i];
-                for (int j = 0; j < item.Count; j++)
+                var branch = itemTree.Branches[i];
+                for (int j = 0; j < branch.Count; j++)
                 {
-                    DashboardItem dashboardItem = item[j];
+                    DashboardItem dashboardItem = branch[j];
                     // A null item still gets a null output entry, so output branches keep the same
                     // length as the input branches.
                     if (dashboardItem == null) { outTree.Append(null, path); continue; }

@@ -100,9 +100,6 @@ namespace Zalbedex.Components._6_Dashboard
             dashboardProperties = new DashboardProperties();
             DA.GetData(1, ref dashboardProperties);
 
-            // These are fallbacks only. The HasValue checks below mean they are never used in
-            // practice.
-            int defaultX = -1, defaultY = -1;
             // _X and _Y exist only after the user adds them through the variable parameter UI, so
             // they are looked up by name rather than by index.
             if (Params.Input.Any(p => p.Name == "_X"))
@@ -164,11 +161,11 @@ namespace Zalbedex.Components._6_Dashboard
                 // back into the properties, so ResetPoint returns to them.
                 if (x.HasValue && x >= 0)
                 {
-                    dashboard.X = dashboardProperties.X = x ?? defaultX;
+                    dashboard.X = dashboardProperties.X = x.Value;
                 }
                 if (y.HasValue && y >= 0)
                 {
-                    dashboard.Y = dashboardProperties.Y = y ?? defaultY;
+                    dashboard.Y = dashboardProperties.Y = y.Value;
                 }
             }
 
@@ -181,11 +178,11 @@ namespace Zalbedex.Components._6_Dashboard
             {
                 dashboard.UseOverlayChannel = true;
                 // This needs to go through all items.
-                foreach (var it in dashboard.GetFlattenedItemList().Where(it => it?.AssociatedGeometry?.Any() == true))
+                foreach (var dashboardItem in dashboard.GetFlattenedItemList().Where(it => it?.AssociatedGeometry?.Any() == true))
                 {
-                    foreach (var item in it.AssociatedGeometry)
+                    foreach (var geometry in dashboardItem.AssociatedGeometry)
                     {
-                        if (item is GH_Mesh mesh)
+                        if (geometry is GH_Mesh mesh)
                         {
                             if (mesh.IsValid)
                             {
@@ -207,7 +204,7 @@ namespace Zalbedex.Components._6_Dashboard
             }
             else
             {
-                dashboard.UseOverlayChannel = DrawChannel == Dashboard.DrawChannel.Overlay ? true : false;
+                dashboard.UseOverlayChannel = DrawChannel == Dashboard.DrawChannel.Overlay;
             }
 
 
@@ -310,12 +307,12 @@ namespace Zalbedex.Components._6_Dashboard
         {
             if (dashboard != null && enable && items.Count > 0 && !Hidden && !Locked)
             {
-                bool hasChanged = dashboard.Enabled;
+                bool wasEnabled = dashboard.Enabled;
                 dashboard.Enabled = true;
 
                 dashboard.MouseCallback.Enabled = true;
                 dashboard.conduit.Enabled = true;
-                if (!hasChanged)
+                if (!wasEnabled)
                 {
                     Instances.ActiveCanvas.Refresh();
                     Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.Redraw();
@@ -323,12 +320,12 @@ namespace Zalbedex.Components._6_Dashboard
             }
             else if (dashboard != null)
             {
-                var hasChanged = dashboard.Enabled;
+                var wasEnabled = dashboard.Enabled;
                 dashboard.MouseCallback.Enabled = false;
                 dashboard.Enabled = false;
                 dashboard.conduit.Enabled = false;
 
-                if (hasChanged)
+                if (wasEnabled)
                 {
                     // Marshalled to the UI thread before the canvas and view are redrawn.
                     Rhino.RhinoApp.InvokeOnUiThread(() =>
@@ -343,11 +340,11 @@ namespace Zalbedex.Components._6_Dashboard
         public override void AppendAdditionalMenuItems(System.Windows.Forms.ToolStripDropDown menu)
         {
             // > Set anchor point on screen
-            var m_a = Menu_AppendItem(menu, $"> Set anchor point on screen", (s, e) => QueryPoint(s, e));
-            m_a.Image = Icons.Place;
+            var setAnchorItem = Menu_AppendItem(menu, "> Set anchor point on screen", (s, e) => QueryPoint(s, e));
+            setAnchorItem.Image = Icons.Place;
             if (anchorOverride != null)
             {
-                var m_b = Menu_AppendItem(menu, $"- Reset anchor", (s, e) => ResetPoint(s, e), anchorOverride != null);
+                Menu_AppendItem(menu, "- Reset anchor", (s, e) => ResetPoint(s, e), anchorOverride != null);
             }
 
             if (HasOtherDashboards())

@@ -61,8 +61,8 @@ namespace Zalbedex.Components._6_Dashboard
         {
             // Inputs are read by index, and the constructor takes color before size, so the input
             // order (text, plane, size, color) is not the argument order.
-            Dashboard3dText x = new Dashboard3dText(GhDataAccessHelper.Fetch<string>(DA, this, 0), GhDataAccessHelper.Fetch<Plane>(DA, this, 1), GhDataAccessHelper.Fetch<Color>(DA, this, 3), GhDataAccessHelper.Fetch<double>(DA, this, 2));
-            DA.SetData(0, x);
+            Dashboard3dText text3d = new Dashboard3dText(GhDataAccessHelper.Fetch<string>(DA, this, 0), GhDataAccessHelper.Fetch<Plane>(DA, this, 1), GhDataAccessHelper.Fetch<Color>(DA, this, 3), GhDataAccessHelper.Fetch<double>(DA, this, 2));
+            DA.SetData(0, text3d);
         }
 
         protected override System.Drawing.Bitmap Icon => Icons.DashboardText;
