@@ -228,7 +228,7 @@ namespace Zalbedex
             resized.Dispose();
 
 
-            var PictureBox = new System.Windows.Forms.PictureBox
+            var pictureBox = new System.Windows.Forms.PictureBox
             {
                 Dock = System.Windows.Forms.DockStyle.Fill,
                 Image = image,
@@ -244,9 +244,9 @@ namespace Zalbedex
             };
 
             button.Click += OpenExample;
-            PictureBox.Click += OpenExample;
+            pictureBox.Click += OpenExample;
 
-            previewForm.Controls.Add(PictureBox);
+            previewForm.Controls.Add(pictureBox);
             previewForm.Controls.Add(button);
 
             previewForm.Text = "Click the image to open example";

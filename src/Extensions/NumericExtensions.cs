@@ -136,10 +136,10 @@ namespace Zalbedex.Extensions
         public static double InterpolatedLookup(this double[,] table, double columnValue, double rowValue)
         {
             var rowKeys = table.GetCol(0);
-            int max0 = rowKeys.Count - 1;
+            int lowerRow = rowKeys.Count - 1;
             // If no row key exceeds rowValue, both bracket rows stay at the last row, and the
             // result is that row's column interpolation.
-            int max1 = rowKeys.Count - 1;
+            int upperRow = rowKeys.Count - 1;
             double interpolatedRowValue;
 
             var colKeys = table.GetRow(0);
@@ -156,22 +156,22 @@ namespace Zalbedex.Extensions
                     interpolatedRowValue = (a / (b - table.GetRow(i - 1)[0]));
                     interpolatedRowValue = interpolatedRowValue > 1 ? 1 : interpolatedRowValue < 0 ? 0 : interpolatedRowValue;
                     // Never below 1, so the header row is never read as data.
-                    max0 = System.Math.Max(i - 1, 1);
-                    max1 = i;
-                    if (max0 >= table.GetLength(1) - 1)
+                    lowerRow = System.Math.Max(i - 1, 1);
+                    upperRow = i;
+                    if (lowerRow >= table.GetLength(1) - 1)
                     {
                         break;
                     }
                     else
                     {
-                        max1 = max0 + 1;
+                        upperRow = lowerRow + 1;
                         break;
                     }
                 }
             }
 
-            var valueList0 = table.GetRow(max0);
-            var valueList1 = table.GetRow(max1);
+            var valueList0 = table.GetRow(lowerRow);
+            var valueList1 = table.GetRow(upperRow);
 
             // Remove each row's key so the values line up with colKeys.
             valueList0.RemoveAt(0);
@@ -182,8 +182,8 @@ namespace Zalbedex.Extensions
 
             return rowValue.InterpolatedLookup(new List<double>()
             {
-                table[max0,0],
-                table[max1,0],
+                table[lowerRow,0],
+                table[upperRow,0],
             }, new List<double>()
             {
                 val0,

@@ -35,7 +35,7 @@ namespace Zalbedex.Helpers {
             /// <summary>
             /// Control is the panel built in the base constructor call, so this cast always holds.
             /// </summary>
-            public CombinedControlAndLabelControl<TextBox> TextBoxControl => (CombinedControlAndLabelControl<TextBox>)(object)Control;
+            public CombinedControlAndLabelControl<TextBox> TextBoxControl => (CombinedControlAndLabelControl<TextBox>)Control;
         }
         /// <summary>
         /// Context-menu entry holding a labelled drop-down list; picking an item passes its index
@@ -43,7 +43,7 @@ namespace Zalbedex.Helpers {
         /// </summary>
         public class ToolStripComboBoxWithLabel : ToolStripControlHost {
             private Action<int> MethodOnChange;
-            public ToolStripComboBoxWithLabel(string labelText = "", IEnumerable<string> comboboxTitles = null, Action<int> methodOnSubmit = null, int selected = 0)
+            public ToolStripComboBoxWithLabel(string labelText = "", IEnumerable<string> comboboxTitles = null, Action<int> methodOnChange = null, int selected = 0)
                : base(new CombinedControlAndLabelControl<ComboBox>(new ComboBox(), labelText)) {
                 // Titles must be supplied despite the null default, since enumerating null throws.
                 foreach (string item in comboboxTitles) {
@@ -54,7 +54,7 @@ namespace Zalbedex.Helpers {
                 // the menu.
                 ComboboxControl.Control.SelectedIndex = selected;
 
-                MethodOnChange = methodOnSubmit;
+                MethodOnChange = methodOnChange;
 
                 ComboboxControl.Control.SelectedIndexChanged -= ToolstripComboBoxChanged;
                 ComboboxControl.Control.SelectedIndexChanged += ToolstripComboBoxChanged;
@@ -73,7 +73,7 @@ namespace Zalbedex.Helpers {
                 this.Parent?.Hide();
             }
 
-            public CombinedControlAndLabelControl<ComboBox> ComboboxControl => (CombinedControlAndLabelControl<ComboBox>)(object)Control;
+            public CombinedControlAndLabelControl<ComboBox> ComboboxControl => (CombinedControlAndLabelControl<ComboBox>)Control;
         }
 
         public class CombinedControlAndLabelControl<T> : Panel where T : Control {

@@ -20,13 +20,13 @@ namespace Zalbedex.Helpers {
 
             bool anySelected = false;
 
-            foreach (var objects in Instances.ActiveCanvas.Document.Objects) {
+            foreach (var obj in Instances.ActiveCanvas.Document.Objects) {
                 // Each object is deselected first, so only the given components stay selected.
-                objects.Attributes.Selected = false;
+                obj.Attributes.Selected = false;
 
                 foreach (IGH_ActiveObject comp in myComponents) {
-                    if (comp != null && objects == comp) {
-                        objects.Attributes.Selected = true;
+                    if (comp != null && obj == comp) {
+                        obj.Attributes.Selected = true;
                         anySelected = true;
                         break;
 
@@ -55,9 +55,9 @@ namespace Zalbedex.Helpers {
 
             // Screen 1200 wide over a box 2400 wide gives 0.5; after dividing by 1.5 and clamping
             // to 0.2..10, the zoom is about 0.33.
-            float wRatio = Convert.ToSingle(active_canvas.Viewport.ScreenPort.Width / pRect.Width);
+            float wRatio = active_canvas.Viewport.ScreenPort.Width / pRect.Width;
 
-            float hRatio = Convert.ToSingle(active_canvas.Viewport.ScreenPort.Height / pRect.Height);
+            float hRatio = active_canvas.Viewport.ScreenPort.Height / pRect.Height;
 
             var newZoom = Math.Min(wRatio, hRatio);
 
@@ -67,13 +67,13 @@ namespace Zalbedex.Helpers {
 
             newZoom = Math.Min(10f, newZoom);
 
-            GH_NamedView phGH_NamedView = new GH_NamedView {
+            GH_NamedView namedView = new GH_NamedView {
                 Point = viewPortCenter,
                 Zoom = newZoom,
                 Type = GH_NamedViewType.center
             };
 
-            phGH_NamedView.SetToViewport(active_canvas, delay);
+            namedView.SetToViewport(active_canvas, delay);
 
             active_canvas.Refresh();
         }

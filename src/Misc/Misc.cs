@@ -8,9 +8,7 @@ namespace Zalbedex.Misc {
             // Negative digits round to tens, hundreds and so on: digits -2 gives rounding 100, so
             // 1234.5 gives "1200".
             if (digits < 0) {
-                double a = Math.Round(value / rounding, 0) * rounding;
-
-                return (a).ToString();
+                return (Math.Round(value / rounding, 0) * rounding).ToString();
             }
 
 
@@ -21,14 +19,14 @@ namespace Zalbedex.Misc {
         /// <summary>
         /// Result is in radians, e.g. rise 1 over run 1 gives about 0.785.
         /// </summary>
-        public static double SlopeAngle(double Horiztontalrun, double VerticalRise) {
-            return Math.Atan(VerticalRise / Horiztontalrun);
+        public static double SlopeAngle(double horizontalRun, double verticalRise) {
+            return Math.Atan(verticalRise / horizontalRun);
         }
         /// <summary>
         /// Grade in percent, e.g. rise 1 over run 4 gives 25.
         /// </summary>
-        public static double SlopeGrade(double Horiztontalrun, double VerticalRise) {
-            return (VerticalRise / Horiztontalrun) * 100;
+        public static double SlopeGrade(double horizontalRun, double verticalRise) {
+            return (verticalRise / horizontalRun) * 100;
         }
     }
 }

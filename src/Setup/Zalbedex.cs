@@ -10,7 +10,7 @@ namespace Zalbedex.Setup
         /// <summary>
         /// The text embeds the assembly version through PluginVersion.
         /// </summary>
-        public static string LINKSuffix(string x = "") =>  $"\n\n[ Brightfield Dashboards Plugin {PluginVersion}]\n\nUse at own risk!\n\nio.brightfield.example\nCopyright 2022: Brightfield Studio";
+        public static string LINKSuffix(string copyright = "") =>  $"\n\n[ Brightfield Dashboards Plugin {PluginVersion}]\n\nUse at own risk!\n\nio.brightfield.example\nCopyright 2022: Brightfield Studio";
 
         /// <summary>
         /// Read from assembly metadata on every access.

@@ -29,9 +29,9 @@ namespace Zalbedex.Helpers.Basic
                 // The message names percentage although the check is on fraction in 0..1.
                 throw new System.ArgumentOutOfRangeException("percentage must be 0..100");
             }
-            double r = ColorHelper.Interpolate((double)color1.R, (double)color2.R, fraction);
-            double g = ColorHelper.Interpolate((double)color1.G, (double)color2.G, fraction);
-            double b = ColorHelper.Interpolate((double)color1.B, (double)color2.B, fraction);
+            double r = ColorHelper.Interpolate(color1.R, color2.R, fraction);
+            double g = ColorHelper.Interpolate(color1.G, color2.G, fraction);
+            double b = ColorHelper.Interpolate(color1.B, color2.B, fraction);
             // Alpha is left out, so the result is always opaque.
             return Color.FromArgb((int)System.Math.Round(r), (int)System.Math.Round(g), (int)System.Math.Round(b));
         }
@@ -102,8 +102,7 @@ namespace Zalbedex.Helpers.Basic
         public static Color GetNextColor()
         {
             // Shared static counter that wraps around the palette; it is not thread-safe.
-            var mReturn = _colors[colorIndex++ % _colors.Length];
-            return mReturn;
+            return _colors[colorIndex++ % _colors.Length];
         }
 
         public static void ResetColorIndex(int index = 0)

@@ -81,8 +81,7 @@ namespace Zalbedex.Helpers.Geometry
             if (shape is Mesh || shape is GH_Mesh)
             {
                 // Meshes come back as converted by GH_Convert, with no cleaning here.
-                var m = GH_Convert.ToGeometryBase(shape) as Mesh;
-                return m;
+                return GH_Convert.ToGeometryBase(shape) as Mesh;
             }
             else if (shape is Brep || shape is GH_Brep)
             {
@@ -112,7 +111,7 @@ namespace Zalbedex.Helpers.Geometry
         {
             // Weld angle in radians, equal to 0.4 pi (72 degrees); creases sharper than this keep
             // split vertices.
-            joinedMesh.Weld(1.2566370614359172);
+            joinedMesh.Weld(0.4 * Math.PI);
             joinedMesh.Faces.CullDegenerateFaces();
             joinedMesh.RebuildNormals();
             joinedMesh.Compact();
@@ -121,14 +120,13 @@ namespace Zalbedex.Helpers.Geometry
 
         /// <summary>
         /// Heron's formula from the three side lengths. Example: sides 3, 4, 5 give s = 6 and area
-        /// sqrt(6*3*2*1) = 6. The names ab, ac and bc do not match the pairs they measure, but the
-        /// formula is symmetric.
+        /// sqrt(6*3*2*1) = 6.
         /// </summary>
         public static double TriangleArea(in Point3d a, in Point3d b, in Point3d c)
         {
-            double ab = b.DistanceTo(c);
+            double bc = b.DistanceTo(c);
             double ac = a.DistanceTo(c);
-            double bc = a.DistanceTo(b);
+            double ab = a.DistanceTo(b);
             double s = (ab + ac + bc) / 2;
             // Rounding on a nearly collinear triangle can make the product slightly negative; it is
             // taken as 0, so the area is 0 rather than NaN.
@@ -503,10 +501,10 @@ namespace Zalbedex.Helpers.Geometry
             {
                 // Create a mesh for each Brep face using the provided meshing parameters; the face
                 // is meshed as a brep of its own, so its trims are kept
-                Mesh[] meshFace = Mesh.CreateFromBrep(brepFaceList[i].DuplicateFace(false), mp);
+                Mesh[] faceMeshes = Mesh.CreateFromBrep(brepFaceList[i].DuplicateFace(false), mp);
 
                 // Add the mesh for this face to the assembled mesh
-                assembledMesh.Append(meshFace);
+                assembledMesh.Append(faceMeshes);
             }
             return assembledMesh;
         }

@@ -13,19 +13,17 @@ namespace Zalbedex.Helpers.Geometry
         /// <summary>
         /// Returns radians. A zero run gives plus or minus pi/2, or NaN when the rise is also 0.
         /// </summary>
-        public static double SlopeAngle(double Horiztontalrun, double VerticalRise)
+        public static double SlopeAngle(double horizontalRun, double verticalRise)
         {
-            var Theta = Math.Atan(VerticalRise / Horiztontalrun);
-            return Theta;
+            return Math.Atan(verticalRise / horizontalRun);
         }
 
         /// <summary>
         /// Example: a run of 4 and rise of 1 give 25. A zero run gives infinity or NaN.
         /// </summary>
-        public static double SlopeGrade(double Horiztontalrun, double VerticalRise)
+        public static double SlopeGrade(double horizontalRun, double verticalRise)
         {
-            double EngineerPercent = (VerticalRise / Horiztontalrun) * 100;
-            return EngineerPercent;
+            return (verticalRise / horizontalRun) * 100;
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Zalbedex.Helpers.GrasshopperHelper
         public class ToolStripComboBoxWithLabel : ToolStripControlHost
         {
             private Action<int> MethodOnChange;
-            public ToolStripComboBoxWithLabel(string labelText = "", IEnumerable<string> comboboxTitles = null, Action<int> methodOnSubmit = null, int selected = 0)
+            public ToolStripComboBoxWithLabel(string labelText = "", IEnumerable<string> comboboxTitles = null, Action<int> methodOnChange = null, int selected = 0)
                : base(new CombinedControlAndLabelControl<ComboBox>(new ComboBox(), labelText))
             {
                 // A null title list throws here, so callers must always pass titles.
@@ -65,7 +65,7 @@ namespace Zalbedex.Helpers.GrasshopperHelper
                 // initial value triggers no callback and does not close the menu.
                 ComboboxControl.Control.SelectedIndex = selected;
 
-                MethodOnChange = methodOnSubmit;
+                MethodOnChange = methodOnChange;
 
                 ComboboxControl.Control.SelectedIndexChanged -= new EventHandler(ToolstripComboBoxChanged);
                 ComboboxControl.Control.SelectedIndexChanged += new EventHandler(ToolstripComboBoxChanged);

@@ -9,7 +9,7 @@ namespace Zalbedex.Extensions
     /// adding idividually required functionalities
     /// to classes without having to make another class
     /// </summary>
-    public static class MaxtrixExtensions
+    public static class MatrixExtensions
     {
 
         /// <summary>
