@@ -232,7 +232,7 @@ namespace Zalbedex.Dashboards
                 var disp = new DisplayMaterial(NestedItems[i].Color);
                 dp.DrawMeshShaded(DisplayMesh[i], disp);
                 DrawText(translatedPoints[i], dashboard, dp, indent, NestedItems[i].Name);
-                var labelBounds = dp.Measure2dText(NestedItems[i].Name, translatedPoints[i], true, 0.0, dashboard.FontSize, "Arial Rounded MT Bold");
+                var labelBounds = dp.Measure2dText(NestedItems[i].Name, translatedPoints[i], true, 0.0, dashboard.FontSize, dashboard.FontBarDefault);
                 // The hit area is three times the measured label in each direction and centred on
                 // it, which gives a larger target than the text alone.
                 var area = new Rectangle(labelBounds.X - labelBounds.Width, labelBounds.Y - dashboard.FontSize, labelBounds.Width * 3, dashboard.FontSize * 3);
