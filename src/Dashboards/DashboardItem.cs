@@ -358,9 +358,7 @@ namespace Zalbedex.Dashboards
       // downward instead.
       anchor.Y -= dashboard._lineHeight + dashboard._padding;
       
-      Color actualObjColor = this.Color;
-
-      DrawBar3d(anchor, dashboard, geometries, indent, actualObjColor);
+      DrawBar3d(anchor, dashboard, geometries, indent, this.Color);
       DrawBarText3d(anchor, dashboard, geometries, indent);
 
       if (this.ShowChildren)

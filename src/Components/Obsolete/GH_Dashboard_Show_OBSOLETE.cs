@@ -36,16 +36,16 @@ namespace Zalbedex.Components.Obsolete
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
-            var pi = pManager.AddGenericParameter("Items", "Items", "Items", GH_ParamAccess.list);
+            var itemsIndex = pManager.AddGenericParameter("Items", "Items", "Items", GH_ParamAccess.list);
             // Flattening merges all branches of the input tree into a single list of items.
-            pManager[pi].DataMapping = GH_DataMapping.Flatten;
-            pManager[pi].Optional = true; // this must allow for null in case we want to Clear()
+            pManager[itemsIndex].DataMapping = GH_DataMapping.Flatten;
+            pManager[itemsIndex].Optional = true; // this must allow for null in case we want to Clear()
 
-            var pp = pManager.AddGenericParameter("_Properties", "_Props", "Properties from a properties component", GH_ParamAccess.item);
-            pManager[pp].Optional = true;
+            var propertiesIndex = pManager.AddGenericParameter("_Properties", "_Props", "Properties from a properties component", GH_ParamAccess.item);
+            pManager[propertiesIndex].Optional = true;
 
-            var en = pManager.AddBooleanParameter("_Enable", "_Enable", "Enable", GH_ParamAccess.item, true);
-            pManager[en].Optional = true;
+            var enableIndex = pManager.AddBooleanParameter("_Enable", "_Enable", "Enable", GH_ParamAccess.item, true);
+            pManager[enableIndex].Optional = true;
         }
 
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)

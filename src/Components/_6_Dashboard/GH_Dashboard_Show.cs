@@ -49,13 +49,13 @@ namespace Zalbedex.Components._6_Dashboard
         {
             // DataMapping None keeps the item list as given, so the dashboard shows items in input
             // order.
-            var idx = pManager.AddParameter(new GH_DashboardItemParam(), "Items", "Items", "Items", GH_ParamAccess.list);
-            pManager[idx].DataMapping = GH_DataMapping.None;
-            pManager[idx].Optional = true;
-            var idx1 = pManager.AddGenericParameter("_Properties", "_Props", "Properties from a properties component", GH_ParamAccess.item);
-            pManager[idx1].Optional = true;
-            var idx2 = pManager.AddBooleanParameter("_Enable", "_Enable", "Enable", GH_ParamAccess.item, true);
-            pManager[idx2].Optional = true;
+            var itemsIndex = pManager.AddParameter(new GH_DashboardItemParam(), "Items", "Items", "Items", GH_ParamAccess.list);
+            pManager[itemsIndex].DataMapping = GH_DataMapping.None;
+            pManager[itemsIndex].Optional = true;
+            var propertiesIndex = pManager.AddGenericParameter("_Properties", "_Props", "Properties from a properties component", GH_ParamAccess.item);
+            pManager[propertiesIndex].Optional = true;
+            var enableIndex = pManager.AddBooleanParameter("_Enable", "_Enable", "Enable", GH_ParamAccess.item, true);
+            pManager[enableIndex].Optional = true;
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {
